@@ -1,0 +1,7 @@
+namespace WLRemoting
+{
+    /// <summary>
+    /// Event Handler Callback for Information events.
+    /// </summary>
+    public delegate void InformationEventDelegate(INFORMATION_EVENT_TYPE eType);
+}

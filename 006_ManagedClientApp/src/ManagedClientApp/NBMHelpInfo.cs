@@ -1,0 +1,25 @@
+namespace ManagedClientApp
+{
+    /// <summary>
+    /// Lazily created shared instance with no locking.
+    /// </summary>
+    public class NBMHelpInfo
+    {
+        static NBMHelpInfo m_NBMHelpInfo = null;
+
+        private NBMHelpInfo()
+        {
+
+        }
+
+        public static NBMHelpInfo GetNBMHelpInfo()
+        {
+            if (m_NBMHelpInfo == null)
+            {
+                m_NBMHelpInfo = new NBMHelpInfo();
+            }
+            return m_NBMHelpInfo;
+        }
+
+    }
+}

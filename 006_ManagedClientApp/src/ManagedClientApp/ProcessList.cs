@@ -1,0 +1,109 @@
+using System;
+using System.Runtime.InteropServices;
+
+using msclr.interop;
+using commonlib;
+
+namespace ManagedClientApp
+{
+    /// <summary>
+    /// Wraps one running application for display, with native handle and process info pointers that
+    /// must be freed exactly once through Dispose.
+    /// </summary>
+    public class ProcessList : IDisposable
+    {
+        public AppParam m_AppParam;
+     
+        unsafe ATL.NativeHandle* mpstrHandle;
+        unsafe _PROCESS_INFO* mpProcessInfo;
+        string processName;
+        string processDisplayName;
+        int iPriority;
+
+        public ProcessList()
+        {
+           this.m_AppParam = new AppParam("");
+        }
+
+        private void _ProcessList()
+        {
+            CleanupMemory();
+        }
+        /// <summary>
+        /// Each pointer is set to null after freeing, so a second call from Dispose or a later
+        /// cleanup does nothing instead of freeing twice.
+        /// </summary>
+        unsafe void CleanupMemory()
+        {
+            ATL.NativeHandle* Pointer;
+
+            if (this.mpstrHandle != null)
+            {
+                Pointer = (ATL.NativeHandle*)this.mpstrHandle;
+                // The handle is released before its holder is deleted, because the release still
+                // needs the holder's memory.
+                ATL.NativeHandle.ReleaseHandle(Pointer);
+                COMP_delete.CppDelete(Pointer);
+                this.mpstrHandle = null; /*Reset handle to NULL*/
+            }
+
+            _PROCESS_INFO* Pointer_PROCESS_INFO = this.mpProcessInfo;
+            if (Pointer_PROCESS_INFO != null)
+            {
+                COMP_delete.CppDelete(Pointer_PROCESS_INFO);
+                this.mpProcessInfo = null; /*Reset handle to NULL*/
+            }
+        }
+
+        public unsafe _PROCESS_INFO* GetProcessInfo()
+        {
+            return (_PROCESS_INFO*)this.mpProcessInfo;
+        }
+        public unsafe ATL.NativeHandle* GetHandle()
+        {
+            return (ATL.NativeHandle*)this.mpstrHandle;
+        }
+
+        public string ProcessName
+        {
+            get { return processName; }
+            set { processName = value; }
+        }
+        public string ProcessDisplayName
+        {
+            get { return processDisplayName; }
+            set { processDisplayName = value; }
+        }
+        public int Priority
+        {
+            get { return iPriority; }
+            set { iPriority = value; }
+        }
+
+
+        /// <summary>
+        /// Both branches end in the same native cleanup, so explicit disposal and any later cleanup
+        /// path free the same memory.
+        /// </summary>
+        [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        {
+            if (A_0)
+                this._ProcessList();
+            else
+            {
+                CleanupMemory();
+            }
+        }
+
+        /// <summary>
+        /// Suppressing finalization after cleanup keeps the native memory from being visited again.
+        /// </summary>
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace ModuleCleanup
+{
+    /// <summary>
+    /// Needs the protected serialization constructor so the exception can cross app domain
+    /// boundaries.
+    /// </summary>
+    [Serializable()]
+    internal class OpenMPWithMultipleAppdomainsException : Exception
+    {
+        protected OpenMPWithMultipleAppdomainsException(SerializationInfo info, StreamingContext context) : base (info, context)
+        {           
+        }
+
+        public OpenMPWithMultipleAppdomainsException()
+            : base()
+        {
+        }
+    }
+}
