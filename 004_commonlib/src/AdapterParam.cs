@@ -73,9 +73,9 @@ namespace commonlib
 
             string strName;
 
-            // regFrom is the same object as m_rRegAdapter, so Open and Close here change the
-            // read-only adapter handle itself.
-            regFrom = m_rRegAdapter;
+            // regFrom is a second handle on the adapter key, so Open and Close here leave the
+            // read-only adapter handle as it is.
+            regFrom = new Registry(m_rRegAdapter);
 
             regFrom.Open("Ndi\\params", KEY_READ);
             if (0 == regFrom.LastErr)
@@ -112,7 +112,7 @@ namespace commonlib
                 }
             }
 
-            // Closes the read handle, so later reads through GetRegAdapterRead use a closed key.
+            // Closes the second handle only.
             regFrom.Close();
 
             // Returns 1 if Ndi\params opened, even when no parameter was exported.

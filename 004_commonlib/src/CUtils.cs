@@ -23,6 +23,24 @@ namespace commonlib
             }
         }
 
+        /// <summary>
+        /// Nonzero on Windows Vista or later (NT 6 and up).
+        /// </summary>
+        public static int IsVista()
+        {
+            OperatingSystem os = Environment.OSVersion;
+            return (os.Platform == PlatformID.Win32NT && os.Version.Major >= 6) ? 1 : 0;
+        }
+
+        /// <summary>
+        /// Nonzero on Windows 2000 (NT 5.0).
+        /// </summary>
+        public static int Is2K()
+        {
+            OperatingSystem os = Environment.OSVersion;
+            return (os.Platform == PlatformID.Win32NT && os.Version.Major == 5 && os.Version.Minor == 0) ? 1 : 0;
+        }
+
         public unsafe static void SetThreadName(sbyte* lpstrThreadName, uint dwThreadID)
         {
         }

@@ -76,19 +76,4 @@ namespace ATL
     {
         long storage;
     }
-
-    /// <summary>
-    /// Size 22 is set by the attribute; the short field alone would give 2, so the attribute must
-    /// stay to keep the native size.
-    /// </summary>
-    [StructLayout(LayoutKind.Sequential, Size = 22)]
-    [NativeCppClass]
-    [UnsafeValueType]
-    internal unsafe struct _stdcallthunk
-    {
-        /// <summary>
-        /// Placeholder storage only; the remaining bytes come from the explicit Size.
-        /// </summary>
-        short storage;
-    }
 }

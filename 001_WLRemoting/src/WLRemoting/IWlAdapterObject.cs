@@ -83,6 +83,18 @@ namespace WLRemoting
         int ClearAllNMFilters(ref System.ValueType pFailReason);
         int ClearNMFilters(WLRemoting.NMMgmtFilterList pFilterList, ref System.ValueType pFailReason);
         int SetNMFilters(WLRemoting.NMMgmtFilterList pFilterList, ref System.ValueType pFailReason);
+        int IsCongestionStatsSupported();
+        WLRemoting.RFCongestion GetCongestion();
+        int IsRFDriverChangeChannelSupported();
+        int IsRFAPChangeChannelSupported();
+        int RFChangeChannel(int channel);
+        int RFIDScan();
+        int RFIDAbortScan();
+        WLRemoting.RFIDScanData GetRFIDScanResults();
+        int IsRFIDSupported();
+        int IsRFIDAutoSupported();
+        int RFIDSetMode(int bAuto);
+        int IsRFRecommendedChannelSupported();
 
 
     }
