@@ -15,11 +15,34 @@ static class TestEnv
     public const uint KEY_ALL_ACCESS = 0xF003F;
     public static readonly string Root = Path.Combine(Path.GetTempPath(), "wltest-" + Guid.NewGuid().ToString("N"));
 
+    public const string Wl = "{WL-TEST-1}";
+
     static TestEnv()
     {
         Directory.CreateDirectory(Root);
         Environment.SetEnvironmentVariable("WL_REGISTRY", Path.Combine(Root, "registry"));
+        string state = Path.Combine(Root, "device.state");
+        File.WriteAllText(state, "[" + Wl + "]\n" + DeviceState);
+        Environment.SetEnvironmentVariable("WL_DEVICE_STATE", state);
     }
+
+    /// <summary>
+    /// One wireless adapter on channel 6: channel 1 is busy in network, 6 with other networks,
+    /// 11 quiet; a microwave oven was found.
+    /// </summary>
+    public const string DeviceState =
+        "revinfo = u32:0x14e4 u32:0x4727 u32:1 u32:2 u32:3 u32:4 u32:0x14e4 u32:5 u32:0x05100000 u32:6 u32:1 u32:0x4313\n" +
+        "channels = u32:3 u32:1 u32:6 u32:11\n" +
+        "bandlist = u32:1 u32:2\n" +
+        "cap = \"ap sta cca cca_chanchange ap_chanchange\"\n" +
+        "cca_get_stats = u16:1 u8:2 u8:0 u32:1000 u32:100 u32:0 u32:0 u32:1 u32:1000 u32:300 u32:20 u32:0 u32:2" +
+        " u16:6 u8:1 u8:0 u32:1000 u32:10 u32:300 u32:120 u32:2" +
+        " u16:11 u8:1 u8:0 u32:1000 u32:0 u32:0 u32:0 u32:2\n" +
+        "itfr_get_stats = u32:1 u32:3 u32:77\n" +
+        "channel = u32:6\nlink = u32:1\nssid = u32:7 \"HomeNet\"\nbssid = x001122334455\nap_bssid = x001122334455\n" +
+        "profiles = z\"HomeNet\" z\"Office\"\nPM = u32:2\nmpc = u32:1\nrate = u32:108\nrssi = u32:-60\n" +
+        "cur_etheraddr = x00aabbccddee\ncountry = z\"US\"\ninstance = u32:1\nradio = u32:1\nnmode = u32:1\n" +
+        "0x00020101 = u32:500 u32:0\n0x00020102 = u32:700 u32:0\n";
 
     public static void Init()
     {

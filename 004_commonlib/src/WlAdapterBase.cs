@@ -1,12 +1,163 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Text;
+
 namespace commonlib
 {
     /// <summary>
-    /// <para>Wireless adapter base class</para>
+    /// <para>Wireless adapter base class: opens the adapter's device and sends it driver
+    /// requests, OID queries and sets and named value gets and sets</para>
     /// </summary>
-    public abstract partial class WlAdapterBase : AdapterBase
+    public abstract class WlAdapterBase : AdapterBase
     {
+        public const uint IOCTL_QUERY_OID = 0x00170002;
+        public const uint IOCTL_SET_OID = 0x00170006;
+        public const uint IOCTL_GET_VAR = 0x0017000A;
+        public const uint IOCTL_SET_VAR = 0x0017000E;
+        private const uint ERROR_INVALID_HANDLE = 6;
+        private static readonly IntPtr INVALID_HANDLE_VALUE = new IntPtr(-1);
+
+        protected IntPtr m_hDevice = IntPtr.Zero;
+
         protected WlAdapterBase(string strAdapterName) : base(strAdapterName, IRTYPE.IRTYPE_WIRELESS)
         {
+        }
+
+        /// <summary>
+        /// <para>Opens the adapter's device; 1 on success</para>
+        /// </summary>
+        public virtual int Open()
+        {
+            Close();
+            IntPtr h = NativeMethods.CreateFileW("\\\\.\\" + m_Info.strName, 0xC0000000, 3, IntPtr.Zero, 3, 0, IntPtr.Zero);
+            if (h == INVALID_HANDLE_VALUE || h == IntPtr.Zero)
+            {
+                SetError(NativeMethods.GetLastError());
+                return 0;
+            }
+            m_hDevice = h;
+            return 1;
+        }
+
+        public virtual void Close()
+        {
+            if (m_hDevice != IntPtr.Zero)
+            {
+                NativeMethods.CloseHandle(m_hDevice);
+                m_hDevice = IntPtr.Zero;
+            }
+        }
+
+        public int IsOpen()
+        {
+            return (m_hDevice != IntPtr.Zero) ? 1 : 0;
+        }
+
+        /// <summary>
+        /// <para>Sends one driver request; returns 0 or the error, with the bytes returned</para>
+        /// </summary>
+        public uint DriverRequest(uint code, byte[] input, byte[] output, out uint bytesReturned)
+        {
+            bytesReturned = 0;
+            if (m_hDevice == IntPtr.Zero)
+            {
+                SetError(ERROR_INVALID_HANDLE);
+                return ERROR_INVALID_HANDLE;
+            }
+            if (0 == NativeMethods.DeviceIoControl(m_hDevice, code, input, (uint)(input == null ? 0 : input.Length), output, (uint)(output == null ? 0 : output.Length), out bytesReturned, IntPtr.Zero))
+            {
+                SetError(NativeMethods.GetLastError());
+                return GetError();
+            }
+            return 0;
+        }
+
+        /// <summary>
+        /// <para>Gets a named driver value into buffer; 0 on success</para>
+        /// </summary>
+        public uint GetVar(string name, byte[] buffer, out uint bytesReturned)
+        {
+            return DriverRequest(IOCTL_GET_VAR, Encoding.ASCII.GetBytes(name + "\0"), buffer, out bytesReturned);
+        }
+
+        public uint SetVar(string name, byte[] data)
+        {
+            byte[] header = Encoding.ASCII.GetBytes(name + "\0");
+            byte[] input = new byte[header.Length + (data == null ? 0 : data.Length)];
+            header.CopyTo(input, 0);
+            if (data != null)
+            {
+                data.CopyTo(input, header.Length);
+            }
+            uint returned;
+            return DriverRequest(IOCTL_SET_VAR, input, null, out returned);
+        }
+
+        public uint GetVarUInt(string name, uint dwDefault)
+        {
+            byte[] buffer = new byte[4];
+            uint returned;
+            return (GetVar(name, buffer, out returned) == 0 && returned >= 4) ? BitConverter.ToUInt32(buffer, 0) : dwDefault;
+        }
+
+        public uint SetVarUInt(string name, uint value)
+        {
+            return SetVar(name, BitConverter.GetBytes(value));
+        }
+
+        /// <summary>
+        /// <para>Gets a named driver value of up to size bytes; null on failure</para>
+        /// </summary>
+        public byte[] GetVarBytes(string name, int size)
+        {
+            byte[] buffer = new byte[size];
+            uint returned;
+            if (GetVar(name, buffer, out returned) != 0)
+            {
+                return null;
+            }
+            Array.Resize(ref buffer, (int)returned);
+            return buffer;
+        }
+
+        /// <summary>
+        /// <para>Queries a 32 bit OID</para>
+        /// </summary>
+        public override unsafe uint QueryOid(uint oid, uint* pResults)
+        {
+            uint nbytes = sizeof(uint);
+            return QueryOid(oid, (sbyte*)pResults, &nbytes);
+        }
+
+        /// <summary>
+        /// <para>Queries an OID into pResults, which holds *nbytes; *nbytes is set to the bytes
+        /// returned</para>
+        /// </summary>
+        public override unsafe uint QueryOid(uint Oid, sbyte* pResults, uint* nbytes)
+        {
+            byte[] output = new byte[*nbytes];
+            uint returned;
+            uint status = DriverRequest(IOCTL_QUERY_OID, BitConverter.GetBytes(Oid), output, out returned);
+            if (status == 0)
+            {
+                Marshal.Copy(output, 0, (IntPtr)pResults, (int)returned);
+            }
+            *nbytes = returned;
+            return status;
+        }
+
+        public uint SetOid(uint oid, byte[] data)
+        {
+            byte[] input = new byte[4 + data.Length];
+            BitConverter.GetBytes(oid).CopyTo(input, 0);
+            data.CopyTo(input, 4);
+            uint returned;
+            return DriverRequest(IOCTL_SET_OID, input, null, out returned);
+        }
+
+        public uint SetOid(uint oid, uint data)
+        {
+            return SetOid(oid, BitConverter.GetBytes(data));
         }
 
         /// <summary>
@@ -31,6 +182,27 @@ namespace commonlib
         public static int NoisePercent(sbyte noise)
         {
             return SignalPercent(noise);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            Close();
+            base.Dispose(disposing);
+        }
+
+        private static class NativeMethods
+        {
+            [DllImport("kernel32.dll", CharSet = CharSet.Unicode)]
+            public static extern IntPtr CreateFileW(string lpFileName, uint dwDesiredAccess, uint dwShareMode, IntPtr lpSecurityAttributes, uint dwCreationDisposition, uint dwFlagsAndAttributes, IntPtr hTemplateFile);
+
+            [DllImport("kernel32.dll")]
+            public static extern int DeviceIoControl(IntPtr hDevice, uint dwIoControlCode, byte[] lpInBuffer, uint nInBufferSize, [Out] byte[] lpOutBuffer, uint nOutBufferSize, out uint lpBytesReturned, IntPtr lpOverlapped);
+
+            [DllImport("kernel32.dll")]
+            public static extern uint GetLastError();
+
+            [DllImport("kernel32.dll")]
+            public static extern int CloseHandle(IntPtr hObject);
         }
     }
 }
