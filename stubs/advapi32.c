@@ -4,7 +4,8 @@
  * and values are files, names matched without regard to case. A value file is text: its first
  * line is the type (REG_SZ, REG_EXPAND_SZ, REG_DWORD, REG_BINARY or REG_TYPE_<n>), the rest the
  * data (the text, the decimal number, or hex bytes). Change notification covers changes made
- * through this library in the same process. */
+ * through this library in the same process. RegSaveKeyW saves a key as a folder of the same
+ * layout at the given path; RegRestoreKeyW replaces a key's content with such a folder. */
 #include <ctype.h>
 #include <dirent.h>
 #include <limits.h>
@@ -506,4 +507,74 @@ int RegNotifyChangeKeyValue(void *hKey, int bWatchSubtree, uint32_t dwNotifyFilt
     g_watches = w;
     pthread_mutex_unlock(&g_lock);
     return ERROR_SUCCESS;
+}
+
+/* Copies the folder tree src into dst (created if missing). */
+static int copy_tree(const char *src, const char *dst)
+{
+    char s[PATH_MAX], d[PATH_MAX];
+    int n, rc = ERROR_SUCCESS;
+    mkdir(dst, 0777);
+    char **names = list(src, 0, &n);
+    for (int i = 0; i < n && !rc; i++) {
+        snprintf(s, sizeof s, "%s/%s", src, names[i]);
+        snprintf(d, sizeof d, "%s/%s", dst, names[i]);
+        FILE *in = fopen(s, "rb"), *out = fopen(d, "wb");
+        char buf[8192];
+        size_t k;
+        while (in && out && (k = fread(buf, 1, sizeof buf, in)) > 0) fwrite(buf, 1, k, out);
+        if (!in || !out) rc = ERROR_ACCESS_DENIED;
+        if (in) fclose(in);
+        if (out) fclose(out);
+    }
+    free_list(names, n);
+    names = list(src, 1, &n);
+    for (int i = 0; i < n && !rc; i++) {
+        snprintf(s, sizeof s, "%s/%s", src, names[i]);
+        snprintf(d, sizeof d, "%s/%s", dst, names[i]);
+        rc = copy_tree(s, d);
+    }
+    free_list(names, n);
+    return rc;
+}
+
+static void remove_tree(const char *dir)
+{
+    char p[PATH_MAX];
+    int n;
+    char **names = list(dir, 0, &n);
+    for (int i = 0; i < n; i++) { snprintf(p, sizeof p, "%s/%s", dir, names[i]); unlink(p); }
+    free_list(names, n);
+    names = list(dir, 1, &n);
+    for (int i = 0; i < n; i++) { snprintf(p, sizeof p, "%s/%s", dir, names[i]); remove_tree(p); rmdir(p); }
+    free_list(names, n);
+}
+
+int RegSaveKeyW(void *hKey, const uint16_t *lpFile, void *sa)
+{
+    (void)sa;
+    char dir[PATH_MAX], file[PATH_MAX];
+    struct stat st;
+    int rc = key_path(hKey, dir, NULL);
+    if (rc) return rc;
+    wstr_to_utf8(lpFile, -1, file, sizeof file);
+    if (stat(file, &st) == 0) return 183; /* ERROR_ALREADY_EXISTS */
+    return copy_tree(dir, file);
+}
+
+int RegRestoreKeyW(void *hKey, const uint16_t *lpFile, uint32_t dwFlags)
+{
+    (void)dwFlags;
+    char dir[PATH_MAX], file[PATH_MAX];
+    struct stat st;
+    uint32_t sam;
+    int rc = key_path(hKey, dir, &sam);
+    if (rc) return rc;
+    if (!(sam & KEY_SET_VALUE)) return ERROR_ACCESS_DENIED;
+    wstr_to_utf8(lpFile, -1, file, sizeof file);
+    if (stat(file, &st) != 0 || !S_ISDIR(st.st_mode)) return ERROR_FILE_NOT_FOUND;
+    remove_tree(dir);
+    rc = copy_tree(file, dir);
+    notify(dir);
+    return rc;
 }

@@ -3,7 +3,7 @@ using ManagedCongestionServerAppLib;
 using System;
 
 //managed version of AdapterFrame
-public abstract class AdapterFrame: IDisposable
+public abstract class AdapterFrame: MarshalByRefObject, IDisposable
 {
     /// <summary>
     /// Public so callers can read the adapter name directly; GetID returns the same value.
@@ -17,7 +17,7 @@ public abstract class AdapterFrame: IDisposable
     abstract protected void StopMonitor();
     abstract protected void GetHover(WLRemoting.Hover pHover);
 
-    abstract protected int IsLinkUp();
+    abstract public int IsLinkUp();
 
     /// <summary>
     /// m_pAdapterBase stays null until a derived constructor assigns it, so GetDescription and

@@ -5,7 +5,7 @@ using System.Threading;
 using WLRemoting;
 using commonlib;
 
-public class CManagedMainFrameBase : IDisposable
+public class CManagedMainFrameBase : MarshalByRefObject, IDisposable
 {
     private const uint KEY_ALL_ACCESS = 0xF003F;
     private static readonly IntPtr HKEY_LOCAL_MACHINE = new IntPtr(unchecked((int)0x80000002));

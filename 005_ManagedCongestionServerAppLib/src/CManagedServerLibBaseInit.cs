@@ -1,0 +1,32 @@
+using commonlib;
+
+public partial class CManagedServerLibBase
+{
+    /// <summary>
+    /// <para>Loads the application settings and the flags read from them, once</para>
+    /// </summary>
+    protected void Initialize()
+    {
+        if (m_bAlreadyCreated != 0)
+        {
+            return;
+        }
+        m_bAlreadyCreated = 1;
+
+        m_Log = new WLog();
+        m_bIsService = 0;
+        m_pAppParam = new AppParam(GetAppRegPath());
+        m_bConnMgrAvailable = m_pAppParam.IsConnMgrAvailable();
+        m_bConnMgrUIVisible = m_pAppParam.IsConnMgrUIVisible();
+        InitializeDriverLogging();
+        m_bInitSuccess = 1;
+    }
+
+    /// <summary>
+    /// <para>The application's registry path, the same one the clients use</para>
+    /// </summary>
+    public static string GetAppRegPath()
+    {
+        return "SOFTWARE\\" + CStrUtils.LoadCString("STR_OEM_REGISTRY_KEY") + "\\" + CStrUtils.LoadCString("STR_OEM_REGISTRY_SUBKEY");
+    }
+}
