@@ -24,7 +24,17 @@ static class TestEnv
         string state = Path.Combine(Root, "device.state");
         File.WriteAllText(state, "[" + Wl + "]\n" + DeviceState);
         Environment.SetEnvironmentVariable("WL_DEVICE_STATE", state);
+
+        AddAdapter("0200", Wl, 9);
+        Set(HKLM, "SYSTEM\\CurrentControlSet\\Control\\Network\\{4D36E972-E325-11CE-BFC1-08002bE10318}\\" + Wl + "\\Connection", "Name", "Wireless 1");
+        Set(HKLM, App, "RFIBSSHiThreshold", 20u);
+        Set(HKLM, App, "IsVirtualWirelessSupported", 1u);
+        Set(HKLM, App, "IsVirtualWirelessInstalled", 0u);
+        Set(HKLM, App, "VirtualWirelessInf", "virt.inf");
+        Set(HKLM, "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\explorer\\ControlPanel\\NameSpace", "x", 1u);
     }
+
+    public const string App = "SOFTWARE\\WLAN\\Utility";
 
     /// <summary>
     /// One wireless adapter on channel 6: channel 1 is busy in network, 6 with other networks,
@@ -33,7 +43,7 @@ static class TestEnv
     public const string DeviceState =
         "revinfo = u32:0x14e4 u32:0x4727 u32:1 u32:2 u32:3 u32:4 u32:0x14e4 u32:5 u32:0x05100000 u32:6 u32:1 u32:0x4313\n" +
         "channels = u32:3 u32:1 u32:6 u32:11\n" +
-        "bandlist = u32:1 u32:2\n" +
+        "bandlist = u32:2 u32:1 u32:2\n" +
         "cap = \"ap sta cca cca_chanchange ap_chanchange\"\n" +
         "cca_get_stats = u16:1 u8:2 u8:0 u32:1000 u32:100 u32:0 u32:0 u32:1 u32:1000 u32:300 u32:20 u32:0 u32:2" +
         " u16:6 u8:1 u8:0 u32:1000 u32:10 u32:300 u32:120 u32:2" +
@@ -42,7 +52,7 @@ static class TestEnv
         "channel = u32:6\nlink = u32:1\nssid = u32:7 \"HomeNet\"\nbssid = x001122334455\nap_bssid = x001122334455\n" +
         "profiles = z\"HomeNet\" z\"Office\"\nPM = u32:2\nmpc = u32:1\nrate = u32:108\nrssi = u32:-60\n" +
         "cur_etheraddr = x00aabbccddee\ncountry = z\"US\"\ninstance = u32:1\nradio = u32:1\nnmode = u32:1\n" +
-        "0x00020101 = u32:500 u32:0\n0x00020102 = u32:700 u32:0\n";
+        "0x00020101 = u32:500 u32:0\n0x00020102 = u32:700 u32:0\nmsglog = \"driver started\"\n";
 
     public static void Init()
     {
@@ -73,5 +83,40 @@ static class TestEnv
         Set(HKLM, key, "DriverDate", "1-2-2020");
         Set(HKLM, key, "DriverVersion", "5.10.1." + index);
         Set(HKLM, key, "*PhysicalMediaType", medium);
+    }
+}
+
+/// <summary>
+/// The server program as a child process on a free port, with the tests' registry and device
+/// state, for clients that connect over remoting.
+/// </summary>
+static class ServerProcess
+{
+    static System.Diagnostics.Process s_server;
+
+    public static void Start()
+    {
+        TestEnv.Init();
+        lock (typeof(ServerProcess))
+        {
+            if (s_server != null) return;
+            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Environment.SetEnvironmentVariable("WL_SERVER_PORT", port.ToString());
+            string dir = Path.GetDirectoryName(typeof(ServerProcess).Assembly.Location);
+            var psi = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(dir, "CongestionServer.exe") + "\"")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                WorkingDirectory = dir,
+            };
+            s_server = System.Diagnostics.Process.Start(psi);
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { s_server.Kill(); } catch (Exception) { } };
+            string line;
+            while ((line = s_server.StandardOutput.ReadLine()) != null && !line.Contains(WLRemoting.MGMTServer.SERVER_APP_URI)) { }
+            Assert.NotNull(line);
+        }
     }
 }

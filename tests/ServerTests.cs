@@ -1,0 +1,240 @@
+using System;
+using System.Collections;
+using ManagedCongestionServerAppLib;
+using commonlib;
+using WLRemoting;
+using Xunit;
+
+public class ServerLibTests
+{
+    static readonly object s_lock = new object();
+    static CManagedMainFrame s_mainFrame;
+
+    /// <summary>
+    /// The server lib as the server program builds it: the singleton first, then the adapters.
+    /// </summary>
+    public static CManagedMainFrame MainFrame()
+    {
+        TestEnv.Init();
+        lock (s_lock)
+        {
+            if (s_mainFrame == null)
+            {
+                s_mainFrame = CManagedCongestionServerAppLib.Instance().m_pMainFrame;
+                s_mainFrame.EnumerateAdapters();
+            }
+            return s_mainFrame;
+        }
+    }
+
+    public static IWlAdapterObject Adapter()
+    {
+        foreach (object o in MainFrame().GetAdapterObjects())
+            if (((IAdapterObject)o).GetID() == TestEnv.Wl) return (IWlAdapterObject)o;
+        throw new InvalidOperationException("test adapter not served");
+    }
+
+    static WlVAdapter Device() { return ((WlAdapterFrame)Adapter()).GetWlAdapter(); }
+
+    [Fact]
+    public void ServesOnlyTheWirelessAdapterTheDeviceKnowsWithItsInfo()
+    {
+        ArrayList adapters = MainFrame().GetAdapterObjects();
+        Assert.Single(adapters);
+        IWlAdapterObject a = Adapter();
+        Assert.Equal("Adapter 0200", a.GetDescription());
+        Assert.Equal("Wireless 1", a.GetInterfaceName());
+        Assert.Equal(0x14e4, a.GetRevInfo().vendorid);
+        Assert.Equal("US", a.GetCountryCode());
+        Assert.Equal("a, b/g", a.GetBandListString());
+        Assert.Equal(3u, a.GetChannels().numChannels);
+        Assert.Equal(new[] { 1, 6, 11 }, a.GetValidChannelsList());
+        Assert.Equal(54u, (uint)a.GetHover().lLinkSpeed);
+        Assert.Equal(700ul, a.GetStatistics().iFramesReceived);
+        Assert.Equal(new string[] { "HomeNet", "Office" }, a.GetPreferredNetworks());
+    }
+
+    [Fact]
+    public void PowerAndLomSettingsReachTheDriverAndRegistry()
+    {
+        IWlAdapterObject a = Adapter();
+        int pm = a.GetPowerManagementMode();
+        Assert.Equal(0, a.SetPowerManagementMode(0));
+        Assert.Equal(0, a.GetPowerManagementMode());
+        a.SetPowerManagementMode(pm);
+        Assert.Equal(0, a.SetMinPowerConsumption(0));
+        Assert.Equal(0, a.GetMinPowerConsumption());
+        ((WlAdapterFrame)a).SetLOM(1);
+        Assert.Equal(1, a.IsLOMEnabled());
+        ((WlAdapterFrame)a).SetLOM(0);
+        Assert.Equal(0, a.IsLOMEnabled());
+    }
+
+    [Fact]
+    public void ScansReachTheDriverWithTheirChannels()
+    {
+        IWlAdapterObject a = Adapter();
+        Assert.Equal(0u, a.CustomPassiveScan());
+        byte[] scan = Device().GetVarBytes("escan", 256);
+        Assert.Equal(3, BitConverter.ToInt32(scan, 40));
+        Assert.Equal(11, BitConverter.ToUInt16(scan, 48));
+        Assert.Equal(0u, a.Scan("HomeNet"));
+        Assert.Equal(7u, BitConverter.ToUInt32(Device().GetVarBytes("scan", 64), 0));
+    }
+
+    [Fact]
+    public void ClassifiesCongestionByThresholdsAndRecommendsTheQuietestChannel()
+    {
+        IWlAdapterObject a = Adapter();
+        RFCongestion c = a.GetCongestion();
+        Assert.Equal(3, c.pChannelData.Count);
+        RFChannelData ch1 = (RFChannelData)c.pChannelData[0], ch6 = (RFChannelData)c.pChannelData[1];
+        // channel 1: 20% in network reaches the configured high threshold of 20
+        Assert.Equal(3, ch1.iCongInBssStatus);
+        Assert.Equal(1, ch1.iCongOtherBssStatus);
+        Assert.Equal(3, ch6.iCongOtherBssStatus);
+        Assert.Equal(3, ch6.iIntStatus);
+        Assert.Equal(1, ch6.bCurrentChannel);
+        Assert.Equal(11, c.iMoveToChannel);
+
+        Assert.Equal(3, WlAdapterFrame.Classify(25, 25, 15));
+        Assert.Equal(2, WlAdapterFrame.Classify(24, 25, 15));
+        Assert.Equal(2, WlAdapterFrame.Classify(15, 25, 15));
+        Assert.Equal(1, WlAdapterFrame.Classify(14, 25, 15));
+    }
+
+    [Fact]
+    public void ChangesChannelAndTheNewChannelBecomesCurrent()
+    {
+        IWlAdapterObject a = Adapter();
+        try
+        {
+            Assert.Equal(1, a.RFChangeChannel(11));
+            RFCongestion c = a.GetCongestion();
+            Assert.Equal(1, ((RFChannelData)c.pChannelData[2]).bCurrentChannel);
+            Assert.Equal(0, c.iMoveToChannel);
+        }
+        finally
+        {
+            a.RFChangeChannel(6);
+        }
+    }
+
+    [Fact]
+    public void RunsInterferenceScansAndKeepsTheAutoMode()
+    {
+        IWlAdapterObject a = Adapter();
+        Assert.Equal(0, a.RFIDScan());
+        Assert.Equal(3, a.GetRFIDScanResults().iSource);
+        Assert.Equal(1, a.RFIDSetMode(1));
+        Assert.Equal(1, CManagedCongestionServerAppLib.Instance().GetAppParam().GetRFIDAutoInt());
+        a.RFIDSetMode(0);
+        MainFrame().ClearAppLogList();
+        ((WlAdapterFrame)a).UpdateRFIDAuto();
+        Assert.Contains("Interference source detected: 3", MainFrame().GetAppLogList());
+    }
+
+    [Fact]
+    public void TrafficManagementConfigAndFiltersReachTheDriver()
+    {
+        IWlAdapterObject a = Adapter();
+        ValueType reason = null;
+        Assert.Equal(1, a.SetNMConfig(new NMMgmtConfig { trfMgmtEnabled = 1, downlinkBandwidth = 5000, minRxBandwidthLow = 9 }, ref reason));
+        byte[] config = Device().GetVarBytes("trf_mgmt_config", 64);
+        Assert.Equal(48, config.Length);
+        Assert.Equal(5000u, BitConverter.ToUInt32(config, 16));
+        Assert.Equal(9u, BitConverter.ToUInt32(config, 44));
+
+        var f1 = new NMMgmtFilter { srcPort = 80, protocol = NMMgmtProtocol.NM_MGMT_PROTOCOL_TCP, priority = NMMgmtPriority.NM_MGMT_PRIORITY_HIGH };
+        var f2 = new NMMgmtFilter { srcPort = 53, protocol = NMMgmtProtocol.NM_MGMT_PROTOCOL_UDP, priority = NMMgmtPriority.NM_MGMT_PRIORITY_LOW };
+        Assert.Equal(1, a.SetNMFilters(new NMMgmtFilterList { numFilters = 2, filters = new[] { f1, f2 } }, ref reason));
+        Assert.Equal(1, a.SetNMFilters(new NMMgmtFilterList { numFilters = 1, filters = new[] { f1 } }, ref reason));
+        byte[] filters = Device().GetVarBytes("trf_mgmt_filters", 1024);
+        Assert.Equal(2u, BitConverter.ToUInt32(filters, 0));
+        Assert.Equal(17, BitConverter.ToUInt16(filters, 4 + 24 + 16));
+        Assert.Equal(2u, BitConverter.ToUInt32(filters, 4 + 20));
+        Assert.Equal(1, a.ClearNMFilters(new NMMgmtFilterList { numFilters = 1, filters = new[] { f1 } }, ref reason));
+        Assert.Equal(1u, BitConverter.ToUInt32(Device().GetVarBytes("trf_mgmt_filters", 1024), 0));
+        Assert.Equal(1, a.ClearAllNMFilters(ref reason));
+        Assert.Equal(0u, BitConverter.ToUInt32(Device().GetVarBytes("trf_mgmt_filters", 1024), 0));
+        Assert.Equal(0u, (uint)reason);
+    }
+
+    [Fact]
+    public unsafe void TrafficManagementReportsWhyItFailsOnAClosedAdapter()
+    {
+        fixed (char* desc = "closed")
+        {
+            using (WlAdapterFrame closed = new WlAdapterFrame("{NOT-OPEN}", MainFrame(), desc, 0))
+            {
+                ValueType reason = null;
+                Assert.Equal(0, closed.SetNMConfig(new NMMgmtConfig(), ref reason));
+                Assert.Equal(6u, (uint)reason);
+            }
+        }
+    }
+
+    [Fact]
+    public void ServerAppObjectJobs()
+    {
+        IServerAppObject app = MainFrame();
+        app.ClearAppLogList();
+        app.SetActiveUser("bob");
+        Assert.Contains("Active user is bob", app.GetAppLogList());
+        app.ClearAppLogList();
+        Assert.Equal("", app.GetAppLogList());
+
+        Assert.Equal("driver started", app.GetDriverLogList());
+        app.ClearDriverLogList();
+        Assert.Equal("", app.GetDriverLogList());
+
+        app.MWNCPNamespace(1);
+        Assert.Equal(1, app.DoesMWNCPNamespaceExist());
+        app.MWNCPNamespace(0);
+        Assert.Equal(0, app.DoesMWNCPNamespaceExist());
+
+        Assert.Equal(1, app.SetTrayIconVisible(0));
+        Assert.Equal(0, CManagedCongestionServerAppLib.Instance().GetAppParam().IsTrayIconVisible());
+
+        app.InstallVirtualDrv();
+        Assert.Equal(1, CManagedCongestionServerAppLib.Instance().GetAppParam().IsVirtualWirelessInstalled());
+        Assert.Equal(1, MainFrame().IsWirelessLinkUp());
+    }
+
+    [Fact]
+    public void ExportsAndImportsTheAdvancedParams()
+    {
+        string key = AdapterParam.NET_CLASS_KEY + "\\0200";
+        TestEnv.Set(TestEnv.HKLM, key, "Roam", "3");
+        TestEnv.Set(TestEnv.HKLM, key + "\\Ndi\\params\\Roam", "ParamDesc", "Roaming");
+        IWlAdapterObject a = Adapter();
+        string file = System.IO.Path.Combine(TestEnv.Root, "export");
+        Assert.Equal(0u, a.Export(file, 0));
+        Assert.Equal(183u, a.Export(file, 0));
+        TestEnv.Set(TestEnv.HKLM, key, "Roam", "1");
+        Assert.Equal(0u, a.Import(file, 0));
+        using (Registry reg = new Registry(key, 0x20019))
+            Assert.Equal("3", reg.GetStringValue("Roam"));
+        Assert.NotEqual(0u, a.Import(file + ".missing", 0));
+    }
+}
+
+public class ServerProgramTests
+{
+    [Fact]
+    public void ServesTheAdapterAndDeliversEventsToARemoteSink()
+    {
+        ServerProcess.Start();
+        IServerAppObject app = MGMTServer.connectToServerApp();
+        IWlAdapterObject a = MGMTServer.connect();
+        Assert.Equal(TestEnv.Wl, a.GetID());
+        Assert.Equal(3, a.GetCongestion().pChannelData.Count);
+
+        var mgr = (RemoteEventMgr)Activator.GetObject(typeof(RemoteEventMgr), MGMTServer.GetServerUrl(MGMTServer.EVENT_MGR_URI));
+        var sink = new RemoteEventTests.Sink();
+        mgr.ConnectionMgrEvtDelegate += sink.ConnectionMgrEvent;
+        app.RuleEditInProgress(1);
+        mgr.ConnectionMgrEvtDelegate -= sink.ConnectionMgrEvent;
+        Assert.Equal(new[] { "mgr H_EVENT_MGR_RULE_EDIT_STARTED" }, sink.Seen);
+    }
+}
