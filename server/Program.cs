@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Remoting;
-using System.Runtime.Remoting.Lifetime;
 using ManagedCongestionServerAppLib;
 using WLRemoting;
 
@@ -13,8 +12,6 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        // Served objects never expire.
-        LifetimeServices.LeaseTime = TimeSpan.Zero;
         MGMTServer.RegisterChannel(MGMTServer.GetServerPort());
 
         RemotingServices.Marshal(new RemoteEventMgr(), MGMTServer.EVENT_MGR_URI);

@@ -113,10 +113,23 @@ static class ServerProcess
                 WorkingDirectory = dir,
             };
             s_server = System.Diagnostics.Process.Start(psi);
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { s_server.Kill(); } catch (Exception) { } };
             string line;
             while ((line = s_server.StandardOutput.ReadLine()) != null && !line.Contains(WLRemoting.MGMTServer.SERVER_APP_URI)) { }
             Assert.NotNull(line);
         }
     }
+
+    public static void Stop()
+    {
+        try { s_server.Kill(); } catch (Exception) { }
+    }
 }
+
+public class ServerFixture : IDisposable
+{
+    public ServerFixture() { ServerProcess.Start(); }
+    public void Dispose() { ServerProcess.Stop(); }
+}
+
+[CollectionDefinition("server")]
+public class ServerCollection : ICollectionFixture<ServerFixture> { }

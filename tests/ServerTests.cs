@@ -219,12 +219,12 @@ public class ServerLibTests
     }
 }
 
+[Collection("server")]
 public class ServerProgramTests
 {
     [Fact]
     public void ServesTheAdapterAndDeliversEventsToARemoteSink()
     {
-        ServerProcess.Start();
         IServerAppObject app = MGMTServer.connectToServerApp();
         IWlAdapterObject a = MGMTServer.connect();
         Assert.Equal(TestEnv.Wl, a.GetID());

@@ -41,6 +41,14 @@ namespace commonlib
             return (os.Platform == PlatformID.Win32NT && os.Version.Major == 5 && os.Version.Minor == 0) ? 1 : 0;
         }
 
+        /// <summary>
+        /// The driver revision as a version: one byte a part, most significant first.
+        /// </summary>
+        public static string GetDriverVersionString(int driverrev)
+        {
+            return string.Format("{0}.{1}.{2}.{3}", (driverrev >> 24) & 0xFF, (driverrev >> 16) & 0xFF, (driverrev >> 8) & 0xFF, driverrev & 0xFF);
+        }
+
         public unsafe static void SetThreadName(sbyte* lpstrThreadName, uint dwThreadID)
         {
         }

@@ -17,6 +17,14 @@ public class CManagedMainFrame : CManagedMainFrameBase, IServerAppObject
     private string m_strActiveUser = string.Empty;
 
     /// <summary>
+    /// Null: served frames never expire.
+    /// </summary>
+    public override object InitializeLifetimeService()
+    {
+        return null;
+    }
+
+    /// <summary>
     /// <para>Builds and initializes a frame for each wireless adapter of the vendor, handing each
     /// to m_pAddAdapterObj; returns how many. Frames call
     /// CManagedCongestionServerAppLib.Instance(), so this runs after the singleton exists</para>

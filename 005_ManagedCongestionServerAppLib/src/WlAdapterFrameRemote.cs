@@ -19,6 +19,14 @@ public partial class WlAdapterFrame : IWlAdapterObject
     private const ushort IPPROTO_UDP = 17;
     private const int TRF_MGMT_FILTER_SIZE = 24;
 
+    /// <summary>
+    /// Null: served frames never expire.
+    /// </summary>
+    public override object InitializeLifetimeService()
+    {
+        return null;
+    }
+
     public unsafe WlAdapterFrame(string strAdapterName,
                                  CManagedMainFrame pMainFrame,
                                  char* strDescription,

@@ -470,8 +470,9 @@ namespace ManagedRFAPILib
             if (Convert.ToBoolean(m_pAppParam.IsRFChannelChangeSupported()) == true)
             {
                 // The channel is cut to its low 16 bits before use as an int, so a negative value
-                // becomes a large positive one.
-                return (int)((ushort)m_pWlAdapter.GetCongestion().iMoveToChannel);
+                // becomes a large positive one. It is kept as the channel ChangeChannel moves to.
+                m_iMoveToChannel = (int)((ushort)m_pWlAdapter.GetCongestion().iMoveToChannel);
+                return m_iMoveToChannel;
             }
 
             return 0;

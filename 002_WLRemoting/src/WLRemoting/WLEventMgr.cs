@@ -110,6 +110,14 @@ namespace WLRemoting
         }
 
 		/// <summary>
+		/// Null: the hub never expires while it is served.
+		/// </summary>
+		public override object InitializeLifetimeService ()
+		{
+			return null;
+		}
+
+		/// <summary>
 		/// Handlers attached to any instance other than the first are never invoked by the static
 		/// AdapterEvent.
 		/// </summary>
