@@ -3,4 +3,5 @@
 set -euo pipefail
 here="$(cd "$(dirname "$0")/.." && pwd)"
 dotnet build -v q "$here/example/Example.csproj" >/dev/null
+export WL_REGISTRY="${WL_REGISTRY:-${TMPDIR:-/tmp}/wl-sample-registry}"
 exec mono "$here/example/bin/Debug/net48/Example.exe" "$@"

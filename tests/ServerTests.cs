@@ -140,7 +140,7 @@ public class ServerLibTests
         IWlAdapterObject a = Adapter();
         ValueType reason = null;
         Assert.Equal(1, a.SetNMConfig(new NMMgmtConfig { trfMgmtEnabled = 1, downlinkBandwidth = 5000, minRxBandwidthLow = 9 }, ref reason));
-        byte[] config = Device().GetVarBytes("trf_mgmt_config", 64);
+        byte[] config = Device().QueryOidBytes(WlVAdapter.OID_TRF_MGMT_CONFIG, 64);
         Assert.Equal(48, config.Length);
         Assert.Equal(5000u, BitConverter.ToUInt32(config, 16));
         Assert.Equal(9u, BitConverter.ToUInt32(config, 44));
@@ -149,14 +149,14 @@ public class ServerLibTests
         var f2 = new NMMgmtFilter { srcPort = 53, protocol = NMMgmtProtocol.NM_MGMT_PROTOCOL_UDP, priority = NMMgmtPriority.NM_MGMT_PRIORITY_LOW };
         Assert.Equal(1, a.SetNMFilters(new NMMgmtFilterList { numFilters = 2, filters = new[] { f1, f2 } }, ref reason));
         Assert.Equal(1, a.SetNMFilters(new NMMgmtFilterList { numFilters = 1, filters = new[] { f1 } }, ref reason));
-        byte[] filters = Device().GetVarBytes("trf_mgmt_filters", 1024);
+        byte[] filters = Device().QueryOidBytes(WlVAdapter.OID_TRF_MGMT_FILTERS, 1024);
         Assert.Equal(2u, BitConverter.ToUInt32(filters, 0));
         Assert.Equal(17, BitConverter.ToUInt16(filters, 4 + 24 + 16));
         Assert.Equal(2u, BitConverter.ToUInt32(filters, 4 + 20));
         Assert.Equal(1, a.ClearNMFilters(new NMMgmtFilterList { numFilters = 1, filters = new[] { f1 } }, ref reason));
-        Assert.Equal(1u, BitConverter.ToUInt32(Device().GetVarBytes("trf_mgmt_filters", 1024), 0));
+        Assert.Equal(1u, BitConverter.ToUInt32(Device().QueryOidBytes(WlVAdapter.OID_TRF_MGMT_FILTERS, 1024), 0));
         Assert.Equal(1, a.ClearAllNMFilters(ref reason));
-        Assert.Equal(0u, BitConverter.ToUInt32(Device().GetVarBytes("trf_mgmt_filters", 1024), 0));
+        Assert.Equal(0u, BitConverter.ToUInt32(Device().QueryOidBytes(WlVAdapter.OID_TRF_MGMT_FILTERS, 1024), 0));
         Assert.Equal(0u, (uint)reason);
     }
 

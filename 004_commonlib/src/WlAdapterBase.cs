@@ -146,6 +146,21 @@ namespace commonlib
             return status;
         }
 
+        /// <summary>
+        /// <para>Queries an OID of up to size bytes; null on failure</para>
+        /// </summary>
+        public byte[] QueryOidBytes(uint oid, int size)
+        {
+            byte[] output = new byte[size];
+            uint returned;
+            if (DriverRequest(IOCTL_QUERY_OID, BitConverter.GetBytes(oid), output, out returned) != 0)
+            {
+                return null;
+            }
+            Array.Resize(ref output, (int)returned);
+            return output;
+        }
+
         public uint SetOid(uint oid, byte[] data)
         {
             byte[] input = new byte[4 + data.Length];

@@ -18,6 +18,12 @@ namespace commonlib
         public const uint OID_GEN_RCV_OK = 0x00020102;
         public const uint OID_GEN_XMIT_ERROR = 0x00020103;
         public const uint OID_GEN_RCV_ERROR = 0x00020104;
+        /// <summary>
+        /// Vendor OIDs of traffic management: the config (twelve 32 bit values) and the filter
+        /// list (a 32 bit count, then 24 byte filters).
+        /// </summary>
+        public const uint OID_TRF_MGMT_CONFIG = 0xFF710001;
+        public const uint OID_TRF_MGMT_FILTERS = 0xFF710002;
         private const int SSID_LEN = 32;
         private const uint ERROR_NOT_FOUND = 1168;
 

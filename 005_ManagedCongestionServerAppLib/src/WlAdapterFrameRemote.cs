@@ -192,7 +192,7 @@ public partial class WlAdapterFrame : IWlAdapterObject
             pConfig.minTxBandwidthLow, pConfig.minRxBandwidthHigh, pConfig.minRxBandwidthMedium, pConfig.minRxBandwidthLow };
         byte[] data = new byte[48];
         Buffer.BlockCopy(values, 0, data, 0, 48);
-        return Result(m_pWlAdapter.SetVar("trf_mgmt_config", data), ref pFailReason);
+        return Result(m_pWlAdapter.SetOid(WlVAdapter.OID_TRF_MGMT_CONFIG, data), ref pFailReason);
     }
 
     public int SetNMFilters(NMMgmtFilterList pFilterList, ref ValueType pFailReason)
@@ -269,7 +269,7 @@ public partial class WlAdapterFrame : IWlAdapterObject
     private List<byte[]> GetDriverFilters()
     {
         List<byte[]> filters = new List<byte[]>();
-        byte[] data = m_pWlAdapter.GetVarBytes("trf_mgmt_filters", 4 + 64 * TRF_MGMT_FILTER_SIZE);
+        byte[] data = m_pWlAdapter.QueryOidBytes(WlVAdapter.OID_TRF_MGMT_FILTERS, 4 + 64 * TRF_MGMT_FILTER_SIZE);
         uint count = (data != null && data.Length >= 4) ? BitConverter.ToUInt32(data, 0) : 0;
         for (int i = 0; i < count && 4 + (i + 1) * TRF_MGMT_FILTER_SIZE <= data.Length; ++i)
         {
@@ -288,7 +288,7 @@ public partial class WlAdapterFrame : IWlAdapterObject
         {
             filters[i].CopyTo(data, 4 + i * TRF_MGMT_FILTER_SIZE);
         }
-        return m_pWlAdapter.SetVar("trf_mgmt_filters", data);
+        return m_pWlAdapter.SetOid(WlVAdapter.OID_TRF_MGMT_FILTERS, data);
     }
 
     // ADAPTER INFORMATION, in the interface's forms

@@ -60,7 +60,7 @@ namespace ManagedClientApp
     /// <summary>
     /// Holds the native process item vector; the vector is destroyed before its storage is deleted.
     /// </summary>
-    public class NBMConfiguration : IDisposable
+    public partial class NBMConfiguration : IDisposable
     {
         ArrayList m_pAdapterList;
         unsafe CWlTrayFrame* m_pVirtualFrame;
@@ -118,7 +118,7 @@ namespace ManagedClientApp
     /// <summary>
     /// Per-adapter options view with its own native config buffer of 48 bytes, freed on disposal.
     /// </summary>
-    public class NBMOptions : IDisposable
+    public partial class NBMOptions : IDisposable
     {
         string m_strAdaptor;
         AppParam mpAppParam;
@@ -295,18 +295,18 @@ namespace ManagedClientApp
             switch(proto)
             {
                 case 6:
-                    return NMMgmtProtocol.NETWORK_PROTOCOL_TYPE_TCP;
+                    return NMMgmtProtocol.NM_MGMT_PROTOCOL_TCP;
 
                 case 17:
-                    return NMMgmtProtocol.NETWORK_PROTOCOL_TYPE_UDP;
+                    return NMMgmtProtocol.NM_MGMT_PROTOCOL_UDP;
 
                 default:
-                    return NMMgmtProtocol.NETWORK_PROTOCOL_TYPE_TCP;
+                    return NMMgmtProtocol.NM_MGMT_PROTOCOL_TCP;
            }
         }
 
         /// <summary>
-        /// Priorities outside high, medium and low map to the undefined value.
+        /// Priorities outside high, medium and low map to the no-change value.
         /// </summary>
         NMMgmtPriority FromUnManagedMgmtPriority(trf_mgmt_priority_class priority)
         {
@@ -322,7 +322,7 @@ namespace ManagedClientApp
                     return NMMgmtPriority.NM_MGMT_PRIORITY_LOW;
 
                 default:
-                    return NMMgmtPriority.NM_MGMT_PRIORITY_UNDEFINED;
+                    return NMMgmtPriority.NM_MGMT_PRIORITY_NOCHANGE;
             }
         }
     }    

@@ -3,7 +3,7 @@ namespace ManagedClientApp
     /// <summary>
     /// Lazily created shared instance with no locking.
     /// </summary>
-    public class NBMHelpInfo
+    public partial class NBMHelpInfo
     {
         static NBMHelpInfo m_NBMHelpInfo = null;
 

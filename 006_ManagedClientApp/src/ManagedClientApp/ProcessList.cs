@@ -10,7 +10,7 @@ namespace ManagedClientApp
     /// Wraps one running application for display, with native handle and process info pointers that
     /// must be freed exactly once through Dispose.
     /// </summary>
-    public class ProcessList : IDisposable
+    public partial class ProcessList : IDisposable
     {
         public AppParam m_AppParam;
      

@@ -1,4 +1,3 @@
-using ManagedNBMClientIntf;
 using System;
 using System.ComponentModel;
 using System.Windows;
