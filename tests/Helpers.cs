@@ -96,27 +96,38 @@ static class ServerProcess
 
     public static void Start()
     {
-        TestEnv.Init();
         lock (typeof(ServerProcess))
         {
             if (s_server != null) return;
-            var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            int port;
+            s_server = Launch(out port);
             Environment.SetEnvironmentVariable("WL_SERVER_PORT", port.ToString());
-            string dir = Path.GetDirectoryName(typeof(ServerProcess).Assembly.Location);
-            var psi = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(dir, "CongestionServer.exe") + "\"")
-            {
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                WorkingDirectory = dir,
-            };
-            s_server = System.Diagnostics.Process.Start(psi);
-            string line;
-            while ((line = s_server.StandardOutput.ReadLine()) != null && !line.Contains(WLRemoting.MGMTServer.SERVER_APP_URI)) { }
-            Assert.NotNull(line);
         }
+    }
+
+    /// <summary>
+    /// Starts a server program on a free port and waits until it serves.
+    /// </summary>
+    public static System.Diagnostics.Process Launch(out int port)
+    {
+        TestEnv.Init();
+        var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        listener.Start();
+        port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        string dir = Path.GetDirectoryName(typeof(ServerProcess).Assembly.Location);
+        var psi = new System.Diagnostics.ProcessStartInfo("mono", "\"" + Path.Combine(dir, "CongestionServer.exe") + "\"")
+        {
+            UseShellExecute = false,
+            RedirectStandardOutput = true,
+            WorkingDirectory = dir,
+        };
+        psi.EnvironmentVariables["WL_SERVER_PORT"] = port.ToString();
+        var server = System.Diagnostics.Process.Start(psi);
+        string line;
+        while ((line = server.StandardOutput.ReadLine()) != null && !line.Contains(WLRemoting.MGMTServer.SERVER_APP_URI)) { }
+        Assert.NotNull(line);
+        return server;
     }
 
     public static void Stop()

@@ -238,3 +238,23 @@ public class ServerProgramTests
         Assert.Equal(new[] { "mgr H_EVENT_MGR_RULE_EDIT_STARTED" }, sink.Seen);
     }
 }
+
+public class ServerQuitTests
+{
+    [Fact]
+    public void TheServerProgramQuitsWithTheCodeWhenAnEventCannotBeDelivered()
+    {
+        int port;
+        using (var server = ServerProcess.Launch(out port))
+        {
+            string url = "tcp://127.0.0.1:" + port + "/";
+            MGMTServer.RegisterChannel(0);
+            var mgr = (RemoteEventMgr)Activator.GetObject(typeof(RemoteEventMgr), url + MGMTServer.EVENT_MGR_URI);
+            var sink = new RemoteEventTests.Sink { Throw = true };
+            mgr.ConnectionMgrEvtDelegate += sink.ConnectionMgrEvent;
+            ((IServerAppObject)Activator.GetObject(typeof(IServerAppObject), url + MGMTServer.SERVER_APP_URI)).RuleEditInProgress(0);
+            Assert.True(server.WaitForExit(20000));
+            Assert.Equal(1, server.ExitCode);
+        }
+    }
+}
