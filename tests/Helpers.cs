@@ -37,8 +37,8 @@ static class TestEnv
     public const string App = "SOFTWARE\\WLAN\\Utility";
 
     /// <summary>
-    /// One wireless adapter on channel 6: channel 1 is busy in network, 6 with other networks,
-    /// 11 quiet; a microwave oven was found.
+    /// One wireless adapter on channel 6: channel 1 is busy in network, 6 with other networks
+    /// and interference, 11 just around the thresholds; a microwave oven was found.
     /// </summary>
     public const string DeviceState =
         "revinfo = u32:0x14e4 u32:0x4727 u32:1 u32:2 u32:3 u32:4 u32:0x14e4 u32:5 u32:0x05100000 u32:6 u32:1 u32:0x4313\n" +
@@ -47,7 +47,7 @@ static class TestEnv
         "cap = \"ap sta cca cca_chanchange ap_chanchange\"\n" +
         "cca_get_stats = u16:1 u8:2 u8:0 u32:1000 u32:100 u32:0 u32:0 u32:1 u32:1000 u32:300 u32:20 u32:0 u32:2" +
         " u16:6 u8:1 u8:0 u32:1000 u32:10 u32:300 u32:120 u32:2" +
-        " u16:11 u8:1 u8:0 u32:1000 u32:0 u32:0 u32:0 u32:2\n" +
+        " u16:11 u8:1 u8:0 u32:1000 u32:190 u32:110 u32:50 u32:2\n" +
         "itfr_get_stats = u32:1 u32:3 u32:77\n" +
         "channel = u32:6\nlink = u32:1\nssid = u32:7 \"HomeNet\"\nbssid = x001122334455\nap_bssid = x001122334455\n" +
         "profiles = z\"HomeNet\" z\"Office\"\nPM = u32:2\nmpc = u32:1\nrate = u32:108\nrssi = u32:-60\n" +

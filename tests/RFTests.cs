@@ -37,12 +37,12 @@ public class RFClientTests
     {
         try
         {
-            Assert.Equal(11, model.GetRecommendedChannel());
+            Assert.Equal(1, model.GetRecommendedChannel());
             Assert.True(model.ChangeChannel());
             var all = new List<RFData>();
             var current = new List<RFData>();
             model.UpdateData(all, current);
-            Assert.Equal(11u, current[0].m_uChannel);
+            Assert.Equal(1u, current[0].m_uChannel);
             Assert.Equal(0, model.GetRecommendedChannel());
         }
         finally
@@ -57,7 +57,7 @@ public class RFClientTests
         RFAware rf = RFAware.Instance();
         try
         {
-            Assert.Equal(11, rf.GetRecommendedChannel());
+            Assert.Equal(1, rf.GetRecommendedChannel());
             rf.m_nRetryCount = 5;
             Assert.Equal(-1, rf.RetryChannelChange());
             Assert.Equal(0, rf.m_nRetryCount);

@@ -88,19 +88,19 @@ public class ServerLibTests
         IWlAdapterObject a = Adapter();
         RFCongestion c = a.GetCongestion();
         Assert.Equal(3, c.pChannelData.Count);
-        RFChannelData ch1 = (RFChannelData)c.pChannelData[0], ch6 = (RFChannelData)c.pChannelData[1];
-        // channel 1: 20% in network reaches the configured high threshold of 20
+        RFChannelData ch1 = (RFChannelData)c.pChannelData[0], ch6 = (RFChannelData)c.pChannelData[1], ch11 = (RFChannelData)c.pChannelData[2];
+        // channel 1: 20% in network reaches the configured high threshold of 20, 1% other is low
         Assert.Equal(3, ch1.iCongInBssStatus);
         Assert.Equal(1, ch1.iCongOtherBssStatus);
         Assert.Equal(3, ch6.iCongOtherBssStatus);
         Assert.Equal(3, ch6.iIntStatus);
         Assert.Equal(1, ch6.bCurrentChannel);
-        Assert.Equal(11, c.iMoveToChannel);
-
-        Assert.Equal(3, WlAdapterFrame.Classify(25, 25, 15));
-        Assert.Equal(2, WlAdapterFrame.Classify(24, 25, 15));
-        Assert.Equal(2, WlAdapterFrame.Classify(15, 25, 15));
-        Assert.Equal(1, WlAdapterFrame.Classify(14, 25, 15));
+        // channel 11: 19% in network is just under high, 11% other just under medium (12),
+        // 5% interference at medium
+        Assert.Equal(new[] { 2, 1, 2 }, new[] { ch11.iCongInBssStatus, ch11.iCongOtherBssStatus, ch11.iIntStatus });
+        Assert.Equal(0, ch11.bCurrentChannel);
+        // channel 1 has the least other traffic and interference
+        Assert.Equal(1, c.iMoveToChannel);
     }
 
     [Fact]
@@ -112,7 +112,9 @@ public class ServerLibTests
             Assert.Equal(1, a.RFChangeChannel(11));
             RFCongestion c = a.GetCongestion();
             Assert.Equal(1, ((RFChannelData)c.pChannelData[2]).bCurrentChannel);
-            Assert.Equal(0, c.iMoveToChannel);
+            Assert.Equal(1, c.iMoveToChannel);
+            Assert.Equal(1, a.RFChangeChannel(1));
+            Assert.Equal(0, a.GetCongestion().iMoveToChannel);
         }
         finally
         {

@@ -112,7 +112,7 @@ public partial class WlAdapterFrame : IWlAdapterObject
     /// <summary>
     /// 3 at or above the high threshold, 2 at or above the medium one, else 1.
     /// </summary>
-    public static int Classify(int iPercent, int iHiThreshold, int iMedThreshold)
+    private static int Classify(int iPercent, int iHiThreshold, int iMedThreshold)
     {
         return (iPercent >= iHiThreshold) ? 3 : (iPercent >= iMedThreshold) ? 2 : 1;
     }
