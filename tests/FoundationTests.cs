@@ -180,7 +180,7 @@ public class NetworkAndStringTests
     }
 
     [Fact]
-    public void NetworkIsAliveOnlyWhenTheLocalServerAnswersHttp()
+    public void NetworkIsAliveOnlyWhenTheLocalServerFromTheSettingsAnswersHttp()
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
@@ -198,10 +198,12 @@ public class NetworkAndStringTests
         server.Start();
         var targets = new List<string> { "127.0.0.1:" + port };
         Assert.Equal(0, CIPUtils.IsNetworkAlive(0, 0, targets, 1));
-        Assert.Equal(1, CIPUtils.IsNetworkAlive(1, 0, targets, 1));
+        TestEnv.Set(TestEnv.HKLM, TestEnv.App, "PingOverrideList", "127.0.0.1:" + port);
+        Assert.Equal(1, CIPUtils.IsNetworkAlive(1, 0, null, 1));
         server.Join();
         listener.Stop();
         Assert.Equal(0, CIPUtils.IsNetworkAlive(1, 0, targets, 1));
+        Assert.Equal(0, CIPUtils.IsNetworkAlive(1, 0, null, 1));
     }
 
     [Fact]

@@ -254,7 +254,14 @@ public class ServerQuitTests
             var mgr = (RemoteEventMgr)Activator.GetObject(typeof(RemoteEventMgr), url + MGMTServer.EVENT_MGR_URI);
             var sink = new RemoteEventTests.Sink { Throw = true };
             mgr.ConnectionMgrEvtDelegate += sink.ConnectionMgrEvent;
-            ((IServerAppObject)Activator.GetObject(typeof(IServerAppObject), url + MGMTServer.SERVER_APP_URI)).RuleEditInProgress(0);
+            try
+            {
+                ((IServerAppObject)Activator.GetObject(typeof(IServerAppObject), url + MGMTServer.SERVER_APP_URI)).RuleEditInProgress(0);
+            }
+            catch (System.Runtime.Remoting.RemotingException)
+            {
+                // the server may be gone before its answer is sent
+            }
             Assert.True(server.WaitForExit(20000));
             Assert.Equal(1, server.ExitCode);
         }

@@ -51,11 +51,7 @@ namespace commonlib
         /// </summary>
         public static int IsHttpAlive(List<string> pOverrideList)
         {
-            if (pOverrideList == null)
-            {
-                return 0;
-            }
-            foreach (string strServer in pOverrideList)
+            foreach (string strServer in CPing.GetOverrideList(pOverrideList))
             {
                 try
                 {
@@ -84,17 +80,27 @@ namespace commonlib
     }
 
     /// <summary>
-    /// <para>Pings the override servers and, when asked, the DNS servers of the adapters</para>
+    /// <para>Pings the override servers (given, or else the PingOverrideList setting) and, when
+    /// asked, the DNS servers of the adapters</para>
     /// </summary>
     public class CPing
     {
-        public int IsPingAlive(int bUseDns, List<string> pOverrideList, int bUseSingleServer)
+        public static List<string> GetOverrideList(List<string> pOverrideList)
         {
-            List<string> servers = new List<string>();
             if (pOverrideList != null)
             {
-                servers.AddRange(pOverrideList);
+                return pOverrideList;
             }
+            string strAppPath = "SOFTWARE\\" + CStrUtils.LoadCString("STR_OEM_REGISTRY_KEY") + "\\" + CStrUtils.LoadCString("STR_OEM_REGISTRY_SUBKEY");
+            using (AppParam appParam = new AppParam(strAppPath))
+            {
+                return new List<string>(appParam.GetPingOverrideList().Split(new[] { ',', ';', ' ' }, StringSplitOptions.RemoveEmptyEntries));
+            }
+        }
+
+        public int IsPingAlive(int bUseDns, List<string> pOverrideList, int bUseSingleServer)
+        {
+            List<string> servers = new List<string>(GetOverrideList(pOverrideList));
             if (bUseDns != 0)
             {
                 foreach (NetworkInterface nic in NetworkInterface.GetAllNetworkInterfaces())
