@@ -16,25 +16,35 @@ namespace commonlib
         /// </summary>
         public uint OpenDriverRegKey(ref Registry reg, uint samDesired)
         {
+            foreach (KeyValuePair<string, Registry> driverKey in EnumDriverKeys())
+            {
+                if (string.Equals(driverKey.Value.GetStringValue("NetCfgInstanceId"), m_strAdapterName, StringComparison.OrdinalIgnoreCase))
+                {
+                    reg.Open(HKEY_LOCAL_MACHINE, NET_CLASS_KEY + "\\" + driverKey.Key, samDesired);
+                    return reg.LastErr;
+                }
+            }
+            // 2 is ERROR_FILE_NOT_FOUND: no driver key names this adapter.
+            reg.LastErr = 2;
+            return reg.LastErr;
+        }
+
+        /// <summary>
+        /// <para>The numbered subkeys of the adapter class key, each open for reading while it is
+        /// visited</para>
+        /// </summary>
+        public static IEnumerable<KeyValuePair<string, Registry>> EnumDriverKeys()
+        {
             using (Registry regClass = new Registry(HKEY_LOCAL_MACHINE, NET_CLASS_KEY, KEY_READ))
             {
                 uint nIndex = 0;
-                string strSubKey = regClass.EnumKeys(nIndex);
-                while (0 == regClass.LastErr)
+                for (string strSubKey = regClass.EnumKeys(nIndex); 0 == regClass.LastErr; strSubKey = regClass.EnumKeys(++nIndex))
                 {
                     using (Registry regSub = new Registry(regClass, strSubKey, KEY_READ))
                     {
-                        if (string.Equals(regSub.GetStringValue("NetCfgInstanceId"), m_strAdapterName, StringComparison.OrdinalIgnoreCase))
-                        {
-                            reg.Open(HKEY_LOCAL_MACHINE, NET_CLASS_KEY + "\\" + strSubKey, samDesired);
-                            return reg.LastErr;
-                        }
+                        yield return new KeyValuePair<string, Registry>(strSubKey, regSub);
                     }
-                    strSubKey = regClass.EnumKeys(++nIndex);
                 }
-                // 2 is ERROR_FILE_NOT_FOUND: no driver key names this adapter.
-                reg.LastErr = 2;
-                return reg.LastErr;
             }
         }
 

@@ -196,6 +196,12 @@ namespace commonlib
       return m_strAppPath;
     }
 
+    // The application's registry path: SOFTWARE\<key>\<subkey> from the resource strings
+    public static string GetDefaultAppRegPath()
+    {
+      return "SOFTWARE\\" + CStrUtils.LoadCString("STR_OEM_REGISTRY_KEY") + "\\" + CStrUtils.LoadCString("STR_OEM_REGISTRY_SUBKEY");
+    }
+
     // Function to retrieve RadioUIVisible
     public int IsRadioUIVisible()
     {

@@ -91,8 +91,7 @@ namespace commonlib
             {
                 return pOverrideList;
             }
-            string strAppPath = "SOFTWARE\\" + CStrUtils.LoadCString("STR_OEM_REGISTRY_KEY") + "\\" + CStrUtils.LoadCString("STR_OEM_REGISTRY_SUBKEY");
-            using (AppParam appParam = new AppParam(strAppPath))
+            using (AppParam appParam = new AppParam(AppParam.GetDefaultAppRegPath()))
             {
                 return new List<string>(appParam.GetPingOverrideList().Split(new[] { ',', ';', ' ' }, StringSplitOptions.RemoveEmptyEntries));
             }

@@ -9,7 +9,6 @@ namespace commonlib
     /// </summary>
     public class CIRNetAdapter
     {
-        private const uint KEY_READ = 0x20019;
         private const uint NdisPhysicalMediumNative802_11 = 9;
         private static readonly List<ManagedAdapter> m_Adapters = new List<ManagedAdapter>();
 
@@ -26,32 +25,26 @@ namespace commonlib
                 }
                 m_Adapters.Clear();
 
-                using (Registry regClass = new Registry(AdapterParam.NET_CLASS_KEY, KEY_READ))
+                uint nIndex = 0;
+                foreach (KeyValuePair<string, Registry> driverKey in AdapterParam.EnumDriverKeys())
                 {
-                    uint nIndex = 0;
-                    string strSubKey = regClass.EnumKeys(nIndex);
-                    while (0 == regClass.LastErr)
+                    Registry regSub = driverKey.Value;
+                    string strName = regSub.GetStringValue("NetCfgInstanceId");
+                    if (strName.Length != 0)
                     {
-                        using (Registry regSub = new Registry(regClass, strSubKey, KEY_READ))
-                        {
-                            string strName = regSub.GetStringValue("NetCfgInstanceId");
-                            if (strName.Length != 0)
-                            {
-                                uint dwMedium = regSub.GetDWORDValue("*PhysicalMediaType");
-                                ManagedAdapter adapter = new ManagedAdapter();
-                                Copy(adapter.regkey, 10, strSubKey);
-                                Copy(adapter.adaptername, 80, strName);
-                                Copy(adapter.name, 80, strName);
-                                Copy(adapter.description, 80, regSub.GetStringValue("DriverDesc"));
-                                Copy(adapter.componentId, 64, regSub.GetStringValue("ComponentId"));
-                                adapter.instance = nIndex;
-                                adapter.type = (dwMedium == NdisPhysicalMediumNative802_11) ? IRTYPE.IRTYPE_WIRELESS : IRTYPE.IRTYPE_ETHERNET;
-                                adapter.valid = 1;
-                                m_Adapters.Add(adapter);
-                            }
-                        }
-                        strSubKey = regClass.EnumKeys(++nIndex);
+                        uint dwMedium = regSub.GetDWORDValue("*PhysicalMediaType");
+                        ManagedAdapter adapter = new ManagedAdapter();
+                        Copy(adapter.regkey, 10, driverKey.Key);
+                        Copy(adapter.adaptername, 80, strName);
+                        Copy(adapter.name, 80, strName);
+                        Copy(adapter.description, 80, regSub.GetStringValue("DriverDesc"));
+                        Copy(adapter.componentId, 64, regSub.GetStringValue("ComponentId"));
+                        adapter.instance = nIndex;
+                        adapter.type = (dwMedium == NdisPhysicalMediumNative802_11) ? IRTYPE.IRTYPE_WIRELESS : IRTYPE.IRTYPE_ETHERNET;
+                        adapter.valid = 1;
+                        m_Adapters.Add(adapter);
                     }
+                    ++nIndex;
                 }
                 return m_Adapters.Count;
             }

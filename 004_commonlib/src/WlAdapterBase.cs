@@ -72,32 +72,15 @@ namespace commonlib
             return 0;
         }
 
-        /// <summary>
-        /// <para>Gets a named driver value into buffer; 0 on success</para>
-        /// </summary>
-        public uint GetVar(string name, byte[] buffer, out uint bytesReturned)
-        {
-            return DriverRequest(IOCTL_GET_VAR, Encoding.ASCII.GetBytes(name + "\0"), buffer, out bytesReturned);
-        }
-
         public uint SetVar(string name, byte[] data)
         {
-            byte[] header = Encoding.ASCII.GetBytes(name + "\0");
-            byte[] input = new byte[header.Length + (data == null ? 0 : data.Length)];
-            header.CopyTo(input, 0);
-            if (data != null)
-            {
-                data.CopyTo(input, header.Length);
-            }
-            uint returned;
-            return DriverRequest(IOCTL_SET_VAR, input, null, out returned);
+            return SetRequest(IOCTL_SET_VAR, Encoding.ASCII.GetBytes(name + "\0"), data);
         }
 
         public uint GetVarUInt(string name, uint dwDefault)
         {
-            byte[] buffer = new byte[4];
-            uint returned;
-            return (GetVar(name, buffer, out returned) == 0 && returned >= 4) ? BitConverter.ToUInt32(buffer, 0) : dwDefault;
+            byte[] data = GetVarBytes(name, 4);
+            return (data != null && data.Length >= 4) ? BitConverter.ToUInt32(data, 0) : dwDefault;
         }
 
         public uint SetVarUInt(string name, uint value)
@@ -110,14 +93,37 @@ namespace commonlib
         /// </summary>
         public byte[] GetVarBytes(string name, int size)
         {
-            byte[] buffer = new byte[size];
+            return RequestBytes(IOCTL_GET_VAR, Encoding.ASCII.GetBytes(name + "\0"), size);
+        }
+
+        /// <summary>
+        /// A get request answered in up to size bytes; null on failure.
+        /// </summary>
+        private byte[] RequestBytes(uint code, byte[] input, int size)
+        {
+            byte[] output = new byte[size];
             uint returned;
-            if (GetVar(name, buffer, out returned) != 0)
+            if (DriverRequest(code, input, output, out returned) != 0)
             {
                 return null;
             }
-            Array.Resize(ref buffer, (int)returned);
-            return buffer;
+            Array.Resize(ref output, (int)returned);
+            return output;
+        }
+
+        /// <summary>
+        /// A set request: the header naming what is set, then the data.
+        /// </summary>
+        private uint SetRequest(uint code, byte[] header, byte[] data)
+        {
+            byte[] input = new byte[header.Length + (data == null ? 0 : data.Length)];
+            header.CopyTo(input, 0);
+            if (data != null)
+            {
+                data.CopyTo(input, header.Length);
+            }
+            uint returned;
+            return DriverRequest(code, input, null, out returned);
         }
 
         /// <summary>
@@ -151,23 +157,12 @@ namespace commonlib
         /// </summary>
         public byte[] QueryOidBytes(uint oid, int size)
         {
-            byte[] output = new byte[size];
-            uint returned;
-            if (DriverRequest(IOCTL_QUERY_OID, BitConverter.GetBytes(oid), output, out returned) != 0)
-            {
-                return null;
-            }
-            Array.Resize(ref output, (int)returned);
-            return output;
+            return RequestBytes(IOCTL_QUERY_OID, BitConverter.GetBytes(oid), size);
         }
 
         public uint SetOid(uint oid, byte[] data)
         {
-            byte[] input = new byte[4 + data.Length];
-            BitConverter.GetBytes(oid).CopyTo(input, 0);
-            data.CopyTo(input, 4);
-            uint returned;
-            return DriverRequest(IOCTL_SET_OID, input, null, out returned);
+            return SetRequest(IOCTL_SET_OID, BitConverter.GetBytes(oid), data);
         }
 
         public uint SetOid(uint oid, uint data)

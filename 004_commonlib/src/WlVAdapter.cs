@@ -121,7 +121,7 @@ namespace commonlib
         public void GetBandListString(ref string strBandList)
         {
             List<string> names = new List<string>();
-            foreach (uint band in GetList("bandlist") ?? new uint[0])
+            foreach (uint band in GetBandList())
             {
                 names.Add(band == 1 ? "a" : band == 2 ? "b/g" : band.ToString());
             }

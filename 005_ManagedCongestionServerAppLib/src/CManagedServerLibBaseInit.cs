@@ -15,18 +15,10 @@ public partial class CManagedServerLibBase
 
         m_Log = new WLog();
         m_bIsService = 0;
-        m_pAppParam = new AppParam(GetAppRegPath());
+        m_pAppParam = new AppParam(AppParam.GetDefaultAppRegPath());
         m_bConnMgrAvailable = m_pAppParam.IsConnMgrAvailable();
         m_bConnMgrUIVisible = m_pAppParam.IsConnMgrUIVisible();
         InitializeDriverLogging();
         m_bInitSuccess = 1;
-    }
-
-    /// <summary>
-    /// <para>The application's registry path, the same one the clients use</para>
-    /// </summary>
-    public static string GetAppRegPath()
-    {
-        return "SOFTWARE\\" + CStrUtils.LoadCString("STR_OEM_REGISTRY_KEY") + "\\" + CStrUtils.LoadCString("STR_OEM_REGISTRY_SUBKEY");
     }
 }

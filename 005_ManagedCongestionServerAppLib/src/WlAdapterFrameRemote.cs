@@ -360,13 +360,8 @@ public partial class WlAdapterFrame : IWlAdapterObject
         stats.iSignalQuality = WlAdapterBase.SignalPercent(stats.iSignalDBM);
         stats.iSignalScale = (stats.iSignalQuality + 19) / 20;
         stats.iNoise = m_pWlAdapter.GetNoise();
-        stats.iNoisePercent = WlAdapterBase.NoisePercent(m_pWlAdapter.GetNoise());
+        stats.iNoisePercent = WlAdapterBase.NoisePercent((sbyte)stats.iNoise);
         return stats;
-    }
-
-    public int GetSignalStrength()
-    {
-        return (IsLinkUp() != 0) ? WlAdapterBase.SignalPercent(m_pWlAdapter.GetRSSI()) : 0;
     }
 
     public int GetRadioState()
@@ -489,7 +484,7 @@ public partial class WlAdapterFrame : IWlAdapterObject
     private Registry OpenTransferKey()
     {
         Registry reg = new Registry(HKEY_CURRENT_USER);
-        reg.Create(HKEY_CURRENT_USER, CManagedServerLibBase.GetAppRegPath() + "\\Transfer", KEY_ALL_ACCESS);
+        reg.Create(HKEY_CURRENT_USER, CManagedCongestionServerAppLib.Instance().GetAppParam().GetAppRegPath() + "\\Transfer", KEY_ALL_ACCESS);
         reg.Delete("AdvTmp");
         return reg;
     }

@@ -16,7 +16,7 @@ namespace ManagedRFAPILib
          *****************************************************************/
         public static string GetAppRegPath()
         {
-            return "SOFTWARE\\" + CStrUtils.LoadCString("STR_OEM_REGISTRY_KEY") + "\\" + CStrUtils.LoadCString("STR_OEM_REGISTRY_SUBKEY");
+            return AppParam.GetDefaultAppRegPath();
         }
 
         /*****************************************************************
