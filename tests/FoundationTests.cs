@@ -163,10 +163,19 @@ public class AdapterParamTests
 public class NetworkAndStringTests
 {
     [Fact]
-    public void LoadsStringsFromTheResources()
+    public void KeepsLogLinesOnlyWhileTheListIsRequired()
     {
-        Assert.Equal("Freeze", CStrUtils.LoadCString("STR_FREEZE"));
-        Assert.Equal("Interference source detected: oven", CStrUtils.LoadCString("IDS_RFID_AUTO_INTERFERENCE_SOURCE_DETECTED_MESSAGE", "oven"));
+        WLog.ClearLogList();
+        WLog.SetLogListRequired(0);
+        try
+        {
+            WLog.LogWlUsr("not kept\n");
+            Assert.Equal("", WLog.GetLogList());
+        }
+        finally
+        {
+            WLog.SetLogListRequired(1);
+        }
     }
 
     [Fact]

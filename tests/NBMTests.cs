@@ -62,6 +62,10 @@ public class NBMClientTests
         using (NBMConfiguration c = app.GetNBMConfiguration())
             c.UpdateConfigList(false, ref enabled, ref list);
         Assert.False((bool)enabled);
+        var bandwidth = new BandwidthConfig();
+        using (NBMOptions o = app.GetNBMOptions())
+            o.GetCtrlSettings(bandwidth);
+        Assert.Equal(0u, bandwidth.TrfMgmtEnabled);
         Assert.Equal(new[] { "no-such-process", Self }, list.Select(p => p.ProcessName));
         Assert.Equal(new[] { 0, 2 }, list.Select(p => p.Priority));
 
@@ -101,10 +105,11 @@ public class NBMClientTests
         {
             ushort port = (ushort)((IPEndPoint)udp.Client.LocalEndPoint).Port;
             using (NBMOptions o = app.GetNBMOptions())
-                o.SaveBandwidthConfig(new BandwidthConfig { TrfMgmtEnabled = 1, DownlinkBandwidth = 900 });
+                o.SaveBandwidthConfig(new BandwidthConfig { TrfMgmtEnabled = 0, DownlinkBandwidth = 900 });
             Configure(true, Self, 2);
             app.SetTrfMgmtConfig();
             byte[] config = adapter.QueryOid(WlVAdapter.OID_TRF_MGMT_CONFIG, 48).buffer;
+            Assert.Equal(1u, BitConverter.ToUInt32(config, 0));
             Assert.Equal(900u, BitConverter.ToUInt32(config, 16));
             uint[] filter = AdapterFilters(adapter, port);
             Assert.Equal(new uint[] { 17, 2 }, filter.Skip(1));
@@ -116,6 +121,7 @@ public class NBMClientTests
 
             Configure(false, Self, 2);
             app.SetTrfMgmtConfig();
+            Assert.Equal(0u, BitConverter.ToUInt32(adapter.QueryOid(WlVAdapter.OID_TRF_MGMT_CONFIG, 48).buffer, 0));
             Assert.Equal(new uint[] { 0 }, AdapterFilters(adapter, port));
         }
     }

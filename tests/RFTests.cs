@@ -19,6 +19,13 @@ public class RFClientTests
         adapter.SetOidNVP2("itfr_get_stats", data, 12);
     }
 
+    uint CurrentChannel()
+    {
+        var current = new List<RFData>();
+        model.UpdateData(new List<RFData>(), current);
+        return current[0].m_uChannel;
+    }
+
     [Fact]
     public void UpdateDataListsEveryChannelAndTheCurrentOne()
     {
@@ -39,10 +46,7 @@ public class RFClientTests
         {
             Assert.Equal(1, model.GetRecommendedChannel());
             Assert.True(model.ChangeChannel());
-            var all = new List<RFData>();
-            var current = new List<RFData>();
-            model.UpdateData(all, current);
-            Assert.Equal(1u, current[0].m_uChannel);
+            Assert.Equal(1u, CurrentChannel());
             Assert.Equal(0, model.GetRecommendedChannel());
         }
         finally
@@ -52,20 +56,26 @@ public class RFClientTests
     }
 
     [Fact]
-    public void RetriesTheChannelChangeUpToTheConfiguredCount()
+    public void NeverMovesTheChannelUnaskedAndStopsRetryingAtTheLimit()
     {
         RFAware rf = RFAware.Instance();
         try
         {
+            // the dialog's poll: asking for the recommended channel moves nothing
             Assert.Equal(1, rf.GetRecommendedChannel());
+            Assert.True(rf.IsRFChannelChangeSupported());
+            Assert.Equal(0, rf.RetryChannelChange());
+            Assert.Equal(6u, CurrentChannel());
             rf.m_nRetryCount = 5;
             Assert.Equal(-1, rf.RetryChannelChange());
             Assert.Equal(0, rf.m_nRetryCount);
-            Assert.Equal(1, rf.RetryChannelChange());
-            Assert.Equal(0, rf.m_nRetryCount);
-            Assert.Equal(0, rf.GetRecommendedChannel());
+
+            // nor does it after a change that was asked and done
+            Assert.True(rf.ChangeChannel());
+            adapter.RFChangeChannel(6);
+            rf.IsRFChannelChangeSupported();
             Assert.Equal(0, rf.RetryChannelChange());
-            Assert.Equal(1, rf.m_nRetryCount);
+            Assert.Equal(6u, CurrentChannel());
         }
         finally
         {

@@ -133,7 +133,7 @@ public class ServerLibTests
         a.RFIDSetMode(0);
         MainFrame().ClearAppLogList();
         ((WlAdapterFrame)a).UpdateRFIDAuto();
-        Assert.Contains("Interference source detected: 3", MainFrame().GetAppLogList());
+        Assert.Contains("Interference source detected. Microwave oven", MainFrame().GetAppLogList());
     }
 
     [Fact]

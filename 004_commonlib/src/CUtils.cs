@@ -101,4 +101,25 @@ namespace commonlib
             return EAuthAlgorithm.AUTH_ALGO_80211_OPEN;
         }
     }
+
+    /// <summary>
+    /// Display text of the driver's interference source codes.
+    /// </summary>
+    public class CUtilsv
+    {
+        private const int ITFR_UNIDENTIFIED = 9;
+
+        /// <summary>
+        /// Codes 1 to 9 each have a text (STR_RFID_SOURCE_n); any other code reads as
+        /// unidentified.
+        /// </summary>
+        public string GetInterferenceSource(int iSource)
+        {
+            if (iSource < 1 || iSource > ITFR_UNIDENTIFIED)
+            {
+                iSource = ITFR_UNIDENTIFIED;
+            }
+            return CStrUtils.LoadCString("STR_RFID_SOURCE_" + iSource);
+        }
+    }
 }

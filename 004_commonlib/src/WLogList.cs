@@ -5,8 +5,8 @@ using System.Diagnostics;
 namespace commonlib
 {
     /// <summary>
-    /// User and error logging: each line goes to the trace output and is kept, up to the log line
-    /// count, for the application log list.
+    /// User and error logging: each line goes to the trace output and, while the list is required
+    /// (SetLogListRequired), is kept up to the log line count for the application log list.
     /// </summary>
     public partial class WLog
     {
@@ -45,6 +45,10 @@ namespace commonlib
         {
             string strEntry = string.Format("{0:yyyy-MM-dd HH:mm:ss} {1}", DateTime.Now, strLine);
             Trace.Write(strEntry);
+            if (m_bLogListRequired == 0)
+            {
+                return;
+            }
             lock (m_LogLines)
             {
                 m_LogLines.Add(strEntry);

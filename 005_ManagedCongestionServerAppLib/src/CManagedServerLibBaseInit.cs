@@ -14,6 +14,8 @@ public partial class CManagedServerLibBase
         m_bAlreadyCreated = 1;
 
         m_Log = new WLog();
+        // The server serves the application log list (GetAppLogList), so it keeps the lines.
+        WLog.SetLogListRequired(1);
         m_bIsService = 0;
         m_pAppParam = new AppParam(AppParam.GetDefaultAppRegPath());
         m_bConnMgrAvailable = m_pAppParam.IsConnMgrAvailable();

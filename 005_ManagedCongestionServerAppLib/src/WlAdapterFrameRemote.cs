@@ -78,7 +78,7 @@ public partial class WlAdapterFrame : IWlAdapterObject
                 m_intSource->flags = rep.flags;
                 m_intSource->source = rep.source;
                 m_intSource->timestamp = rep.timestamp;
-                WLog.LogWlUsr(CStrUtils.LoadCString("IDS_RFID_AUTO_INTERFERENCE_SOURCE_DETECTED_MESSAGE", rep.source) + "\n");
+                WLog.LogWlUsr(CStrUtils.LoadCString("IDS_RFID_AUTO_INTERFERENCE_SOURCE_DETECTED_MESSAGE") + " " + new CUtilsv().GetInterferenceSource((int)rep.source) + "\n");
             }
         }
         m_pWlAdapter.RFIDScan();

@@ -288,6 +288,7 @@ namespace ManagedRFAPILib
                     m_pWlAdapter.RFIDAbortScan();
 
                     // Move to channel (don't do RF interference scan on this channel)
+                    m_iMoveToChannel = GetRecommendedChannel();
                     if (m_iMoveToChannel == 0)
                     {
                         // "No channel available"
@@ -306,6 +307,8 @@ namespace ManagedRFAPILib
                         }
                         else
                         {
+                            // Done: nothing is left for a retry to move to.
+                            m_iMoveToChannel = 0;
                             bStatus = true;
                         }
                     }
@@ -470,9 +473,8 @@ namespace ManagedRFAPILib
             if (Convert.ToBoolean(m_pAppParam.IsRFChannelChangeSupported()) == true)
             {
                 // The channel is cut to its low 16 bits before use as an int, so a negative value
-                // becomes a large positive one. It is kept as the channel ChangeChannel moves to.
-                m_iMoveToChannel = (int)((ushort)m_pWlAdapter.GetCongestion().iMoveToChannel);
-                return m_iMoveToChannel;
+                // becomes a large positive one.
+                return (int)((ushort)m_pWlAdapter.GetCongestion().iMoveToChannel);
             }
 
             return 0;
@@ -575,14 +577,16 @@ namespace ManagedRFAPILib
 
         /// <summary>
         /// Turn off the retry channel change timer.
-        /// Also resets the retry count to zero.
+        /// Also resets the retry count and the channel to move to.
         /// </summary>
         public void StopRetryChannelChangeTimer()
         {
             m_ChangeChannelTimer.Enabled = false;
             // Resetting here means every stop, whether after success, the limit or a new change
-            // request, starts the next retry run from zero.
+            // request, starts the next retry run from zero, and only a new change request gives
+            // a retry a channel to move to.
             m_nRetryCount = 0;
+            m_iMoveToChannel = 0;
         }
         #endregion
 

@@ -22,13 +22,13 @@ namespace ManagedRFAPILib
         /*****************************************************************
          * Function Name  : GetTrayFrame
          * Parameter      : IAdapterObject - an adapter the server lists
-         * Description    : Takes the adapter as the one RF data is read
-         *                  from when it is a wireless adapter.
+         * Description    : Takes the first wireless adapter the server
+         *                  lists as the one RF data is read from.
          *****************************************************************/
         private void GetTrayFrame(IAdapterObject pAdapterObject)
         {
             IWlAdapterObject pWlAdapter = pAdapterObject as IWlAdapterObject;
-            if (pWlAdapter != null)
+            if (pWlAdapter != null && m_pWlAdapter == null)
             {
                 m_pWlAdapter = pWlAdapter;
             }
@@ -64,27 +64,6 @@ namespace ManagedRFAPILib
         {
             RevInformation rev = m_pWlAdapter.GetRevInfo();
             return (rev == null) ? string.Empty : CUtils.GetDriverVersionString(rev.driverrev);
-        }
-    }
-
-    /// <summary>
-    /// Display text of the driver's interference source codes.
-    /// </summary>
-    public class CUtilsv
-    {
-        private const int ITFR_UNIDENTIFIED = 9;
-
-        /// <summary>
-        /// Codes 1 to 9 each have a text (STR_RFID_SOURCE_n); any other code reads as
-        /// unidentified.
-        /// </summary>
-        public string GetInterferenceSource(int iSource)
-        {
-            if (iSource < 1 || iSource > ITFR_UNIDENTIFIED)
-            {
-                iSource = ITFR_UNIDENTIFIED;
-            }
-            return CStrUtils.LoadCString("STR_RFID_SOURCE_" + iSource);
         }
     }
 }

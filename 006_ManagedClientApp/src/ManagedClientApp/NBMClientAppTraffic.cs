@@ -164,8 +164,8 @@ namespace ManagedClientApp
 
     /// <summary>
     /// The configured processes of the adapter's user settings, kept under NBMPreDefConfig as
-    /// "enabled;name=priority;name=priority...", enabled 1 or 0 and priorities 0 (low) to 2
-    /// (high).
+    /// "name=priority;name=priority...", priorities 0 (low) to 2 (high). The enabled flag is the
+    /// bandwidth config's (NBMOptions), the one pushed to the adapter.
     /// </summary>
     public partial class NBMConfiguration
     {
@@ -185,7 +185,12 @@ namespace ManagedClientApp
         public void UpdateConfigList([MarshalAs(UnmanagedType.U1)] bool bRunningOnly, ref ValueType pbEnabled, ref List<ProcessList> lstProcesses)
         {
             string[] entries = (mpAppParam.GetNBMPreDefinedConfig() ?? string.Empty).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-            pbEnabled = entries.Length == 0 || entries[0] != "0";
+            BandwidthConfig config = new BandwidthConfig();
+            using (NBMOptions options = new NBMOptions(m_strAdaptor))
+            {
+                options.GetCtrlSettings(config);
+            }
+            pbEnabled = config.TrfMgmtEnabled != 0;
 
             HashSet<string> running = null;
             if (bRunningOnly)
@@ -195,7 +200,7 @@ namespace ManagedClientApp
                 running = new HashSet<string>(processInfoList.mMapProcessInfo.Keys, StringComparer.OrdinalIgnoreCase);
             }
 
-            for (int i = 1; i < entries.Length; ++i)
+            for (int i = 0; i < entries.Length; ++i)
             {
                 int iSep = entries[i].LastIndexOf('=');
                 int priority;
@@ -218,8 +223,14 @@ namespace ManagedClientApp
 
         public void SaveConfigPriority(List<ProcessList> lstProcesses, [MarshalAs(UnmanagedType.U1)] bool bEnabled)
         {
+            BandwidthConfig config = new BandwidthConfig();
+            using (NBMOptions options = new NBMOptions(m_strAdaptor))
+            {
+                options.GetCtrlSettings(config);
+                config.TrfMgmtEnabled = bEnabled ? 1u : 0u;
+                options.SaveBandwidthConfig(config);
+            }
             List<string> entries = new List<string>();
-            entries.Add(bEnabled ? "1" : "0");
             foreach (ProcessList process in lstProcesses)
             {
                 entries.Add(process.ProcessName + "=" + process.Priority.ToString(CultureInfo.InvariantCulture));

@@ -8,7 +8,7 @@ namespace ManagedClientApp
 {
     /// <summary>
     /// Wraps one running application for display, with native handle and process info pointers that
-    /// must be freed exactly once through Dispose.
+    /// must be freed exactly once, through Dispose or, for a list that is dropped, the finalizer.
     /// </summary>
     public partial class ProcessList : IDisposable
     {
@@ -94,6 +94,11 @@ namespace ManagedClientApp
             {
                 CleanupMemory();
             }
+        }
+
+        ~ProcessList()
+        {
+            Dispose(false);
         }
 
         /// <summary>
