@@ -24,13 +24,14 @@ static class TestEnv
         string state = Path.Combine(Root, "device.state");
         File.WriteAllText(state, "[" + Wl + "]\n" + DeviceState);
         Environment.SetEnvironmentVariable("WL_DEVICE_STATE", state);
+        Environment.SetEnvironmentVariable("WL_DRIVER_STORE", Path.Combine(Root, "drivers"));
 
         AddAdapter("0200", Wl, 9);
         Set(HKLM, "SYSTEM\\CurrentControlSet\\Control\\Network\\{4D36E972-E325-11CE-BFC1-08002bE10318}\\" + Wl + "\\Connection", "Name", "Wireless 1");
         Set(HKLM, App, "RFIBSSHiThreshold", 20u);
         Set(HKLM, App, "IsVirtualWirelessSupported", 1u);
         Set(HKLM, App, "IsVirtualWirelessInstalled", 0u);
-        Set(HKLM, App, "VirtualWirelessInf", "virt.inf");
+        Set(HKLM, App, "VirtualWirelessInf", Path.Combine(Root, "virt.inf"));
         Set(HKLM, "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\explorer\\ControlPanel\\NameSpace", "x", 1u);
     }
 

@@ -197,10 +197,27 @@ public class ServerLibTests
 
         Assert.Equal(1, app.SetTrayIconVisible(0));
         Assert.Equal(0, CManagedCongestionServerAppLib.Instance().GetAppParam().IsTrayIconVisible());
-
-        app.InstallVirtualDrv();
-        Assert.Equal(1, CManagedCongestionServerAppLib.Instance().GetAppParam().IsVirtualWirelessInstalled());
         Assert.Equal(1, MainFrame().IsWirelessLinkUp());
+    }
+
+    [Fact]
+    public void InstallsTheVirtualDriverOnceAndRecordsNothingWhenTheInstallFails()
+    {
+        IServerAppObject app = MainFrame();
+        AppParam param = CManagedCongestionServerAppLib.Instance().GetAppParam();
+        string stored = System.IO.Path.Combine(TestEnv.Root, "drivers", "virt.inf");
+        app.ClearAppLogList();
+        app.InstallVirtualDrv();
+        Assert.Equal(0, param.IsVirtualWirelessInstalled());
+        Assert.Contains("ERROR: Unable to install the virtual wireless driver", app.GetAppLogList());
+
+        System.IO.File.WriteAllText(System.IO.Path.Combine(TestEnv.Root, "virt.inf"), "[Version]\n");
+        app.InstallVirtualDrv();
+        Assert.Equal(1, param.IsVirtualWirelessInstalled());
+        Assert.True(System.IO.File.Exists(stored));
+        System.IO.File.Delete(stored);
+        app.InstallVirtualDrv();
+        Assert.False(System.IO.File.Exists(stored));
     }
 
     [Fact]

@@ -120,17 +120,25 @@ public class CManagedMainFrame : CManagedMainFrameBase, IServerAppObject
     }
 
     /// <summary>
-    /// Installs the virtual wireless driver named by the settings, when it is supported and not
-    /// installed yet, and records it as installed.
+    /// Installs the virtual wireless driver package named by the settings (an INF in the
+    /// program's folder), when it is supported and not installed yet, and records it as installed
+    /// once the install succeeds.
     /// </summary>
-    public void InstallVirtualDrv()
+    public unsafe void InstallVirtualDrv()
     {
         AppParam appParam = CManagedCongestionServerAppLib.Instance().GetAppParam();
         if (appParam.IsVirtualWirelessSupported() == 0 || appParam.IsVirtualWirelessInstalled() != 0)
         {
             return;
         }
-        WLog.LogWlUsr("Installing virtual wireless driver {0}\n", appParam.GetVirtualWirelessINF());
+        string strInf = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, appParam.GetVirtualWirelessINF());
+        WLog.LogWlUsr("Installing virtual wireless driver {0}\n", strInf);
+        int bNeedReboot = 0;
+        if (NativeGlobals.DiInstallDriverW(IntPtr.Zero, strInf, 0, &bNeedReboot) == 0)
+        {
+            WLog.LogWlErr("Unable to install the virtual wireless driver {0} ({1})\n", strInf, System.Runtime.InteropServices.Marshal.GetLastWin32Error());
+            return;
+        }
         appParam.SetVirtualWirelessInstalled();
     }
 }

@@ -78,11 +78,13 @@ public static unsafe class NativeGlobals
     public static HKEY__* g_hRegRoot = (HKEY__*)(-2147483646L);
     public static int g_cEndSessionNestLevel = 0;
 
+    [DllImport("user32.dll")]
+    public static extern int UnregisterDeviceNotification(void* hDevNotify);
+
     /// <summary>
-    /// Device notifications are not registered on this system, so there is nothing to release.
+    /// Installs the driver package of an INF file; nonzero on success, else the thread error
+    /// says why.
     /// </summary>
-    public static int UnregisterDeviceNotification(void* hDevNotify)
-    {
-        return 1;
-    }
+    [DllImport("newdev.dll", SetLastError = true, CharSet = CharSet.Unicode)]
+    public static extern int DiInstallDriverW(IntPtr hwndParent, string InfPath, uint Flags, int* NeedReboot);
 }
