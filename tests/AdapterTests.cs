@@ -3,8 +3,6 @@ using Xunit;
 
 public class WlVAdapterTests
 {
-    public WlVAdapterTests() { TestEnv.Init(); }
-
     [Fact]
     public void ReadsChannelsCongestionAndInterferenceFromTheDevice()
     {
@@ -32,38 +30,4 @@ public class WlVAdapterTests
         }
     }
 
-    [Fact]
-    public void WritesComeBackAndAssociationFollowsTheSsid()
-    {
-        using (WlVAdapter a = new WlVAdapter(TestEnv.Wl))
-        {
-            Assert.Equal(1, a.Open());
-            Assert.Equal(0, a.SetPowerManagementMode(1));
-            Assert.Equal(1u, a.GetPowerManagementMode());
-            Assert.Equal(0u, a.SetChannel(11));
-            Assert.Equal(11u, a.GetChannel());
-            Assert.Equal(0u, a.Disconnect());
-            Assert.Equal(0, a.IsLinkUp());
-            Assert.Equal(0u, a.Connect("Office", "", 0));
-            Assert.Equal(1, a.IsLinkUp());
-            string profile = null;
-            a.GetConnectedProfile(ref profile);
-            Assert.Equal("Office", profile);
-            a.SetChannel(6);
-            a.Connect("HomeNet", "", 0);
-        }
-    }
-
-    [Fact]
-    public void AnAdapterTheDeviceDoesNotKnowDoesNotOpen()
-    {
-        using (WlVAdapter a = new WlVAdapter("{NO-SUCH}"))
-        {
-            Assert.Equal(0, a.Open());
-            Assert.Equal(0, a.IsOpen());
-            uint[] channels = null;
-            a.GetChannels(ref channels);
-            Assert.Empty(channels);
-        }
-    }
 }

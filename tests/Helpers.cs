@@ -15,7 +15,7 @@ static class TestEnv
     public const uint KEY_ALL_ACCESS = 0xF003F;
     public static readonly string Root = Path.Combine(Path.GetTempPath(), "wltest-" + Guid.NewGuid().ToString("N"));
 
-    public const string Wl = "{WL-TEST-1}";
+    public static readonly string Wl = "{WL-TEST-1}";
 
     static TestEnv()
     {
@@ -54,10 +54,6 @@ static class TestEnv
         "profiles = z\"HomeNet\" z\"Office\"\nPM = u32:2\nmpc = u32:1\nrate = u32:108\nrssi = u32:-60\n" +
         "cur_etheraddr = x00aabbccddee\ncountry = z\"US\"\ninstance = u32:1\nradio = u32:1\nnmode = u32:1\n" +
         "0x00020101 = u32:500 u32:0\n0x00020102 = u32:700 u32:0\nmsglog = \"driver started\"\n";
-
-    public static void Init()
-    {
-    }
 
     public static void Set(long hive, string path, string name, object value)
     {
@@ -111,7 +107,6 @@ static class ServerProcess
     /// </summary>
     public static System.Diagnostics.Process Launch(out int port)
     {
-        TestEnv.Init();
         var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
         listener.Start();
         port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
@@ -121,7 +116,7 @@ static class ServerProcess
         {
             UseShellExecute = false,
             RedirectStandardOutput = true,
-            WorkingDirectory = dir,
+            WorkingDirectory = TestEnv.Root,
         };
         psi.EnvironmentVariables["WL_SERVER_PORT"] = port.ToString();
         var server = System.Diagnostics.Process.Start(psi);

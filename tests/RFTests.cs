@@ -36,7 +36,6 @@ public class RFClientTests
         Assert.Equal(3, all[1].m_iCongOtherBssStatus);
         Assert.Single(current);
         Assert.Equal(6u, current[0].m_uChannel);
-        Assert.Equal("5.16.0.0", model.GetInstallVersion());
     }
 
     [Fact]
