@@ -33,7 +33,7 @@ namespace commonlib
                 {
                     strAddress = string.Format("{0}\\{1}", pIpInfo.strIPV4, pIpInfo.strIPV6);
                 }
-                else if (string.IsNullOrEmpty(pIpInfo.strIPV4))
+                else if (string.IsNullOrEmpty(pIpInfo.strIPV4) && !string.IsNullOrEmpty(pIpInfo.strIPV6))
                 {
                     strAddress = string.Format("\\{0}", pIpInfo.strIPV6);
                 }

@@ -81,7 +81,7 @@ namespace commonlib
         /// </summary>
         public int EqualSSID(CWlNet other)
         {
-            return ( 0 == string.Compare(m_ssid,other.m_ssid) ) ? 1 : 0;
+            return ( 0 == string.CompareOrdinal(m_ssid,other.m_ssid) ) ? 1 : 0;
         }
 
         /// <summary>

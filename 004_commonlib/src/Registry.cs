@@ -275,7 +275,7 @@ namespace commonlib
         {
             if (LastErr != 0)
             {
-                string.Format(args, varargs);
+                WLog.LogWlErr(args, varargs);
             }
         }
 

@@ -196,55 +196,75 @@ public partial class CWlAdapterFrameBase : AdapterFrame
     {
         // The timer state is the frame itself, passed in as the callback state.
         CWlAdapterFrameBase adf = (CWlAdapterFrameBase)source;
-        string ssid = string.Empty;
-        adf.m_pWlAdapter.GetPreferredSSID(ref ssid);
-
-        if (!String.IsNullOrEmpty(ssid))
+        // One callback at a time: one that overlapped a connect, or came after StopMonitor,
+        // finds the timer gone and does nothing.
+        lock (adf)
         {
-            // only connect to an unsecured AP
-            WLog.LogWlDbg("Fast connect to {0}\n", ssid);
-            // Connects with an empty key, so only open networks can join this way.
-            adf.m_pWlAdapter.Connect(ssid, "", 0);
-        }
-        else if (Module1.GetTickCount() - adf.m_dwPreferredSSIDWaitTime <= 2000)
-        {
-            return;
-        }
+            if (adf.m_waitForPreferredSSIDTimerID == null)
+            {
+                return;
+            }
+            string ssid = string.Empty;
+            adf.m_pWlAdapter.GetPreferredSSID(ref ssid);
 
-        // Reached after a connect attempt or after 2 s with no SSID; the timer is stopped so it
-        // does not fire again.
-        adf.m_waitForPreferredSSIDTimerID.Change(Timeout.Infinite, Timeout.Infinite);
-        adf.m_waitForPreferredSSIDTimerID = null;
+            if (!String.IsNullOrEmpty(ssid))
+            {
+                // only connect to an unsecured AP
+                WLog.LogWlDbg("Fast connect to {0}\n", ssid);
+                // Connects with an empty key, so only open networks can join this way.
+                adf.m_pWlAdapter.Connect(ssid, "", 0);
+            }
+            else if (Module1.GetTickCount() - adf.m_dwPreferredSSIDWaitTime <= 2000)
+            {
+                return;
+            }
+
+            // Reached after a connect attempt or after 2 s with no SSID; the timer is stopped so it
+            // does not fire again.
+            adf.m_waitForPreferredSSIDTimerID.Change(Timeout.Infinite, Timeout.Infinite);
+            adf.m_waitForPreferredSSIDTimerID.Dispose();
+            adf.m_waitForPreferredSSIDTimerID = null;
+        }
     }
     public static void OnOpenTimer(Object source)
     {
         CWlAdapterFrameBase adf = (CWlAdapterFrameBase)source;
 
-        if (0 == adf.m_pWlAdapter.IsOpen())
+        // A callback that comes after StopMonitor finds the timer gone and leaves the adapters
+        // alone; one that is running holds StopMonitor, and so Cleanup, until it ends.
+        lock (adf)
         {
-            WLog.LogWlDbg("CWlAdapterFrameBase::OnTimer ({0}) adapter {1} is closed... Attempting to open...\n", 
-                "OnOpenTimer", 
-                adf.m_pWlAdapter.GetInfo().strName);
-
-            //If the adapter is closed on the WlanHandler side and we open it, it's no longer closed
-            adf.m_pWlAdapter.Open();
+            if (adf.m_OpenTimer == null)
+            {
+                return;
+            }
 
             if (0 == adf.m_pWlAdapter.IsOpen())
             {
-                WLog.LogWlDbg("Open failed on {0}...\n", adf.m_pWlAdapter.GetInfo().strName);
-                return;
-            }
-            else
-            {
-                WLog.LogWlDbg("Open succeeded on {0}...\n", adf.m_pWlAdapter.GetInfo().strName);
-            }
-        }
+                WLog.LogWlDbg("CWlAdapterFrameBase::OnTimer ({0}) adapter {1} is closed... Attempting to open...\n", 
+                    "OnOpenTimer", 
+                    adf.m_pWlAdapter.GetInfo().strName);
 
-        if (0 == adf.m_pImpWlAdapter.IsOpen() &&
-            adf.IsUserLoggonOn() != 0 &&
-            0 != adf.m_pImpWlAdapter.IsOpen())
-        {
-            WLog.LogWlDbg("Open succeeded on impersonated {0}...\n", adf.m_pImpWlAdapter.GetInfo().strName);
+                //If the adapter is closed on the WlanHandler side and we open it, it's no longer closed
+                adf.m_pWlAdapter.Open();
+
+                if (0 == adf.m_pWlAdapter.IsOpen())
+                {
+                    WLog.LogWlDbg("Open failed on {0}...\n", adf.m_pWlAdapter.GetInfo().strName);
+                    return;
+                }
+                else
+                {
+                    WLog.LogWlDbg("Open succeeded on {0}...\n", adf.m_pWlAdapter.GetInfo().strName);
+                }
+            }
+
+            if (0 == adf.m_pImpWlAdapter.IsOpen() &&
+                adf.IsUserLoggonOn() != 0 &&
+                0 != adf.OpenImpersonatedAdapter())
+            {
+                WLog.LogWlDbg("Open succeeded on impersonated {0}...\n", adf.m_pImpWlAdapter.GetInfo().strName);
+            }
         }
     }
 
@@ -276,18 +296,30 @@ public partial class CWlAdapterFrameBase : AdapterFrame
 
     protected override void StopMonitor()
     {
-        if (m_OpenTimer != null)
+        // Taken by the timer callbacks too, so none is running once the timers are gone.
+        lock (this)
         {
-            // Stopping the timer and dropping the reference is enough to disable it here; Dispose
-            // is never called on it.
-            m_OpenTimer.Change(Timeout.Infinite, Timeout.Infinite);
-            m_OpenTimer = null;
-        }
+            if (m_OpenTimer != null)
+            {
+                // The timer is stopped, disposed and dropped; StartMonitor makes a new one.
+                m_OpenTimer.Change(Timeout.Infinite, Timeout.Infinite);
+                m_OpenTimer.Dispose();
+                m_OpenTimer = null;
+            }
 
-        if (m_DriverLogTimer != null)
-        {
-            m_DriverLogTimer.Change(Timeout.Infinite, Timeout.Infinite);
-            m_DriverLogTimer = null;
+            if (m_DriverLogTimer != null)
+            {
+                m_DriverLogTimer.Change(Timeout.Infinite, Timeout.Infinite);
+                m_DriverLogTimer.Dispose();
+                m_DriverLogTimer = null;
+            }
+
+            // A fast connect still waiting for its SSID stops with the frame.
+            if (m_waitForPreferredSSIDTimerID != null)
+            {
+                m_waitForPreferredSSIDTimerID.Dispose();
+                m_waitForPreferredSSIDTimerID = null;
+            }
         }
     }
 
@@ -298,10 +330,10 @@ public partial class CWlAdapterFrameBase : AdapterFrame
 
     }
 
-    //Returns TRUE on success
+    //Returns TRUE on success; the impersonated adapter opens only while a user is logged on
     protected int OpenImpersonatedAdapter()
     {
-        return 0;
+        return (IsUserLoggonOn() != 0) ? m_pImpWlAdapter.Open() : 0;
     }
 
 

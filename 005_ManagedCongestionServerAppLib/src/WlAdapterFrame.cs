@@ -111,6 +111,7 @@ public partial class WlAdapterFrame : CWlAdapterFrameBase
         if (m_RFIDAutoTimer != null)
         {
             m_RFIDAutoTimer.Change(Timeout.Infinite, Timeout.Infinite);
+            m_RFIDAutoTimer.Dispose();
             m_RFIDAutoTimer = null;
         }
     }

@@ -56,6 +56,7 @@ public partial class WlAdapterFrame : IWlAdapterObject
         else if (m_RFIDAutoTimer != null)
         {
             m_RFIDAutoTimer.Change(Timeout.Infinite, Timeout.Infinite);
+            m_RFIDAutoTimer.Dispose();
             m_RFIDAutoTimer = null;
         }
     }
