@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Threading;
 using ManagedCongestionServerAppLib;
 using commonlib;
 using WLRemoting;
@@ -147,6 +148,32 @@ public class ServerLibTests
                 Assert.Equal(0, closed.SetNMConfig(new NMMgmtConfig(), ref reason));
                 Assert.Equal(6u, (uint)reason);
             }
+        }
+    }
+
+    [Fact]
+    public void ConnectsToAProfileOnceAUserIsLoggedOn()
+    {
+        IWlAdapterObject a = Adapter();
+        Assert.Equal(0, a.Connect("Office"));
+        TestEnv.Set(TestEnv.HKLM, TestEnv.App, "AuthUser", "bob");
+        try
+        {
+            // the open timer opens the impersonated adapter within a second
+            int connected = 0;
+            for (int i = 0; i < 50 && connected == 0; ++i)
+            {
+                Thread.Sleep(100);
+                connected = a.Connect("Office");
+            }
+            Assert.Equal(1, connected);
+            Assert.Equal("Office", a.GetSSID());
+        }
+        finally
+        {
+            using (Registry reg = new Registry(TestEnv.App, TestEnv.KEY_ALL_ACCESS))
+                reg.Delete("AuthUser");
+            a.Connect("HomeNet");
         }
     }
 
