@@ -7,6 +7,7 @@ using System.Net.Sockets;
 using commonlib;
 using ManagedClientApp;
 using WLRemoting;
+using WpfNetworkBandwidthManagerLib.ViewModel;
 using Xunit;
 
 [Collection("server")]
@@ -29,6 +30,7 @@ public class NBMClientTests
     public void ListsRunningProcessesOrOnlyThoseWithConnectionsEachOnce()
     {
         using (Process sleeper = Process.Start(new ProcessStartInfo("sleep", "30") { UseShellExecute = false }))
+        using (Process second = Process.Start(new ProcessStartInfo("sleep", "30") { UseShellExecute = false }))
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -44,10 +46,16 @@ public class NBMClientTests
                 Assert.Equal(allNames.Count, allNames.Distinct().Count());
                 Assert.Contains(Self, connected.Select(p => p.ProcessName));
                 Assert.DoesNotContain("sleep", connected.Select(p => p.ProcessName));
+
+                // with duplicates allowed the second sleep takes the first one's place
+                var duplicates = new ProcessInfoList(1);
+                new ProcessList().GetProcessName(ref duplicates, false);
+                Assert.True(duplicates.mMapProcessInfo.ContainsKey("sleep"));
             }
             finally
             {
                 listener.Stop();
+                second.Kill();
                 sleeper.Kill();
             }
         }
@@ -130,5 +138,18 @@ public class NBMClientTests
     public void HelpShowsTheDriverVersion()
     {
         Assert.Equal("5.16.0.0", NBMHelpInfo.GetNBMHelpInfo().GetInstallVersion());
+    }
+}
+
+public class NBMDialogEventTests
+{
+    [Fact]
+    public void RaisesTheDialogEventsWithNoHandlerAttached()
+    {
+        CustomEvents events = CustomEvents.GetInstance();
+        events.CustomEventRaised = true;
+        events.ControlStateRaised = "DisableNBMCheckboxChecked";
+        events.DlgStateEventRaised = "Open";
+        Assert.Equal("DisableNBMCheckboxChecked", events.m_controlStateRaised);
     }
 }

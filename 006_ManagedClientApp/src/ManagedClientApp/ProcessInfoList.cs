@@ -16,8 +16,8 @@ namespace ManagedClientApp
         protected int mbAllowDuplicate;
 
         /// <summary>
-        /// A zero value turns on duplicate rejection in AddProcessInfo; any other value lets
-        /// entries through to Dictionary.Add.
+        /// A zero value turns on duplicate rejection in AddProcessInfo; any other value lets a
+        /// repeated key through, the newer entry taking its place.
         /// </summary>
         public ProcessInfoList(int bAllowDuplicate)
         {
@@ -39,8 +39,7 @@ namespace ManagedClientApp
             // existing key.
             bAlreadyExists = false;
 
-            // With duplicates allowed, a repeated key still reaches Dictionary.Add, which throws
-            // ArgumentException on an existing key.
+            // With duplicates allowed, a repeated key is stored over the earlier entry.
             if(this.mbAllowDuplicate == 0)
             {
                 Dictionary<string, ProcessList> m = mMapProcessInfo;
@@ -61,7 +60,7 @@ namespace ManagedClientApp
             // record.
             String processKey = new String((char *)pProcessInfo);
             ProcessList oNewProcessInfo = new ProcessList(pProcessInfo);
-            mMapProcessInfo.Add(processKey, oNewProcessInfo);
+            mMapProcessInfo[processKey] = oNewProcessInfo;
         }
 
         public void SetAllowDuplicate(int bAllowDuplicate)

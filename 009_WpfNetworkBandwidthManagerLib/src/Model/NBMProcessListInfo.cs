@@ -29,6 +29,7 @@ namespace WpfNetworkBandwidthManagerLib.Model
         private List<ProcessList> tempConfiguredProcessList;
         private List<ProcessList> tempCurrentlyRurringCOnfiguresProcess;
         private ObservableCollection<NBMProcessListInfo> m_processListCollection;
+        private bool m_configuredPollRunning;
 
         static NBMProcessListInfo()
         {
@@ -167,9 +168,10 @@ namespace WpfNetworkBandwidthManagerLib.Model
                     m_cntrlState = string.Empty;
                 }
 
-                // A shorter list means a process ended; clearing and re-adding is simpler than
-                // finding the missing one. Equal counts with different processes are not detected.
-                if (tempProcessList.Count == 0||tempProcessList.Count<m_processListCollection.Count)
+                // A shorter list, or a shown process missing from it, means a process ended;
+                // clearing and re-adding is simpler than finding the missing one.
+                if (tempProcessList.Count == 0||tempProcessList.Count<m_processListCollection.Count
+                    || m_processListCollection.Any(item => !tempProcessList.Any(p => p.ProcessName.Equals(item.ProcessName, StringComparison.OrdinalIgnoreCase))))
                 {
                     m_processListCollection.Clear();
                 }
@@ -197,13 +199,18 @@ namespace WpfNetworkBandwidthManagerLib.Model
 
 
         /// <summary>
-        /// Loops with no exit condition, so each call to FillConfiguredCurrentlyRunningProcesses
-        /// starts another loop that runs for the rest of the program.
+        /// Loops with no exit condition for the rest of the program; a later call to
+        /// FillConfiguredCurrentlyRunningProcesses leaves it to the loop already running.
         /// </summary>
         private async void GetTheConfiguredCurrentlyActiveProcessList()
         {
             List<ProcessList> tempProcessList =new List<ProcessList>();
             NBMConfiguredProcessStatusVM.Instance.Clear();
+            if (m_configuredPollRunning)
+            {
+                return;
+            }
+            m_configuredPollRunning = true;
 
             while (true)
             {
@@ -218,7 +225,8 @@ namespace WpfNetworkBandwidthManagerLib.Model
                 }
 
                 // Same rebuild rule as the running process loop, polled every five seconds.
-                if (tempProcessList.Count == 0 || tempProcessList.Count < NBMConfiguredProcessStatusVM.Instance.Count)
+                if (tempProcessList.Count == 0 || tempProcessList.Count < NBMConfiguredProcessStatusVM.Instance.Count
+                    || NBMConfiguredProcessStatusVM.Instance.Any(item => !tempProcessList.Any(p => p.ProcessName.Equals(item.ProcessName, StringComparison.OrdinalIgnoreCase))))
                 {
                     NBMConfiguredProcessStatusVM.Instance.Clear();
                 }

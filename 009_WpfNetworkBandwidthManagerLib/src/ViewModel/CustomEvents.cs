@@ -85,9 +85,8 @@ namespace WpfNetworkBandwidthManagerLib.ViewModel
             {
                 this.m_customEventRaised = value;
                 CustomEventArgs args = new CustomEventArgs(this.m_customEventRaised);
-                // Raises without a null check, so setting this before any handler subscribes to
-                // OnCustomEvent throws NullReferenceException.
-                CustomEventNotification(this, args);
+                // With no handler subscribed to OnCustomEvent there is no one to tell.
+                CustomEventNotification?.Invoke(this, args);
             }
         }
 
@@ -99,9 +98,9 @@ namespace WpfNetworkBandwidthManagerLib.ViewModel
                 // Each raise carries both the new dialog state and the last control state, so
                 // listeners always see the pair.
                 DlgStateInfoData args = new DlgStateInfoData(this.m_dlgStateEventRaised, this.m_controlStateRaised);
-                // Like CustomEventRaised, this throws if no handler is attached to
+                // Like CustomEventRaised, this tells no one if no handler is attached to
                 // OnDlgStateEvent.
-                DialogStateInfoNotification(this, args);
+                DialogStateInfoNotification?.Invoke(this, args);
 
             }
         }
@@ -114,7 +113,7 @@ namespace WpfNetworkBandwidthManagerLib.ViewModel
                 // repeats.
                 this.m_controlStateRaised = value;
                 DlgStateInfoData args = new DlgStateInfoData(this.m_dlgStateEventRaised, this.m_controlStateRaised);
-                DialogStateInfoNotification(this, args);
+                DialogStateInfoNotification?.Invoke(this, args);
             }
         }
 

@@ -20,8 +20,8 @@ namespace WpfNetworkBandwidthManagerLib.ViewModel
             // The collection is static, so every instance edits the same list.
             ConfiguredProcessCollectionInstance = new ObservableCollection<NBMProcessListInfoVM>();
             NBMProcessListInfo.Instance.FillConfiguredProcessList(ConfiguredProcessCollectionInstance);
-            // At startup a stored zero state ticks the disable checkbox and announces it, which
-            // needs a CustomEvents handler already attached.
+            // At startup a stored zero state ticks the disable checkbox and announces it to any
+            // CustomEvents handler already attached.
             if (NBMBandWidthSettingsVM.Instance.TrfMgmtEnabled == 0u)
             {
                 CustomDependencyProperties.Instance.IsNBMDisableChecked = true;
