@@ -1,8 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Threading;
 using CongestionAnalysis.Model;
 using ManagedRFAPILib;
 using WLRemoting;
+using WpfCongestionAnalysisAppLib.ViewModel;
 using Xunit;
 
 [Collection("server")]
@@ -17,6 +22,14 @@ public class RFClientTests
         BitConverter.GetBytes(flags).CopyTo(data, 0);
         BitConverter.GetBytes(source).CopyTo(data, 4);
         adapter.SetOidNVP2("itfr_get_stats", data, 12);
+    }
+
+    void SetChannels(params uint[] channels)
+    {
+        byte[] data = new byte[4 + 4 * channels.Length];
+        BitConverter.GetBytes((uint)channels.Length).CopyTo(data, 0);
+        Buffer.BlockCopy(channels, 0, data, 4, 4 * channels.Length);
+        adapter.SetOidNVP2("channels", data, (uint)data.Length);
     }
 
     uint CurrentChannel()
@@ -80,6 +93,78 @@ public class RFClientTests
         {
             rf.StopRetryChannelChangeTimer();
             adapter.RFChangeChannel(6);
+        }
+    }
+
+    [Fact]
+    public void RetriesAFailedChannelChangeASecondLater()
+    {
+        RFAware rf = RFAware.Instance();
+        byte[] cap = Encoding.ASCII.GetBytes("ap sta cca cca_chanchange ap_chanchange");
+        byte[] noChange = Encoding.ASCII.GetBytes("ap sta cca ap_chanchange");
+        try
+        {
+            // a change that was asked and has not taken effect
+            typeof(RFAware).GetField("m_iMoveToChannel", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(rf, 11);
+            adapter.SetOidNVP2("cap", noChange, (uint)noChange.Length);
+            Assert.Equal(0, rf.RetryChannelChange());
+            adapter.SetOidNVP2("cap", cap, (uint)cap.Length);
+            for (int i = 0; i < 50 && CurrentChannel() != 11; ++i)
+                Thread.Sleep(100);
+            Assert.Equal(11u, CurrentChannel());
+        }
+        finally
+        {
+            adapter.SetOidNVP2("cap", cap, (uint)cap.Length);
+            rf.StopRetryChannelChangeTimer();
+            adapter.RFChangeChannel(6);
+        }
+    }
+
+    /// <summary>
+    /// Drops what the view model's endless loops post after their first wait.
+    /// </summary>
+    class Parked : SynchronizationContext
+    {
+        public override void Post(SendOrPostCallback d, object state) { }
+    }
+
+    static void RunDispatcher(int ms)
+    {
+        var frame = new DispatcherFrame();
+        var stop = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(ms) };
+        stop.Tick += (s, e) => { stop.Stop(); frame.Continue = false; };
+        stop.Start();
+        Dispatcher.PushFrame(frame);
+    }
+
+    [Fact]
+    public void TheChartGrowsWithTheChannelListAndHoldsZeroReadings()
+    {
+        SynchronizationContext saved = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(new Parked());
+        CAViewModel vm;
+        try
+        {
+            vm = new CAViewModel();
+        }
+        finally
+        {
+            SynchronizationContext.SetSynchronizationContext(saved);
+        }
+        try
+        {
+            RunDispatcher(1500);
+            Assert.Equal(18, vm.CongestionColl.Count);
+            // channels 2 to 5, 7 to 10 and 12 to 20 have no readings
+            SetChannels(1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20);
+            RunDispatcher(1500);
+            Assert.Equal(20, vm.CongestionColl.Count);
+            Assert.Equal(20, vm.InterferenceColl[19].Key);
+        }
+        finally
+        {
+            SetChannels(1, 6, 11);
         }
     }
 

@@ -80,7 +80,7 @@ namespace ManagedRFAPILib
             // 1 second timer
             m_ChangeChannelTimer.Interval = 1000;
             // AutoReset is off, so each Enabled = true gives exactly one tick one second later; a
-            // retry that fails does not rearm the timer itself.
+            // retry that fails rearms the timer itself.
             m_ChangeChannelTimer.AutoReset = false;
             m_ChangeChannelTimer.Enabled = false;
             // The count starts at zero so the first retry is counted as 1 against the configured
@@ -214,8 +214,8 @@ namespace ManagedRFAPILib
                     }
                     else
                     {
-                        // A failed attempt returns 0 without restarting the timer, so another try
-                        // happens only if something enables it again.
+                        // A failed attempt returns 0 and rearms the timer for the next try.
+                        StartRetryChannelChangeTimer();
                         iStatus = 0;
                     }
                 }
@@ -450,8 +450,12 @@ namespace ManagedRFAPILib
             if ((m_pWlAdapter.IsLinkUp() & (bRecommended ? 1 : 0)) != 0)
             {
                 bStatus = true;
-                // Besides answering the question, this arms the one-shot retry timer.
-                m_ChangeChannelTimer.Enabled = true;
+                // Besides answering the question, this resumes the retry timer of a change that
+                // was asked and is not done yet.
+                if (m_iMoveToChannel != 0)
+                {
+                    m_ChangeChannelTimer.Enabled = true;
+                }
             }
             else
             {

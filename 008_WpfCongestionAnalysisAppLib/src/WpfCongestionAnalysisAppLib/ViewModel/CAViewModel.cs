@@ -97,8 +97,8 @@ namespace WpfCongestionAnalysisAppLib.ViewModel
                         congest = (3 * congest);
                     }
                     // A zero reading reuses the value from the previous tick at the same position,
-                    // so the bar holds its height instead of dropping.
-                    if (congest == 0 && pcongestion != null && pcongestion.Count > 0)
+                    // when that tick had one, so the bar holds its height instead of dropping.
+                    if (congest == 0 && pcongestion != null && pcongestion.Count > i)
                     {
                         congest = pcongestion[i].Value;
                     }
@@ -106,7 +106,7 @@ namespace WpfCongestionAnalysisAppLib.ViewModel
                     // A positive status is scaled by 7, so status 3 gives 21. Otherwise 1 marks
                     // "no reading" and is replaced below by the previous value.
                     int interferenceValue = (rf_data[i].m_iIntStatus > 0) ? 7 * rf_data[i].m_iIntStatus : 1;
-                    if (interferenceValue == 1 && pinterference != null && pinterference.Count > 0)
+                    if (interferenceValue == 1 && pinterference != null && pinterference.Count > i)
                     {
                         interferenceValue = pinterference[i].Value;
                     }
