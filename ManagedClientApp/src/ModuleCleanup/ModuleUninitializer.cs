@@ -37,7 +37,7 @@ namespace ModuleCleanup
                     // Preparing the delegate ahead of time keeps JIT compilation from being needed
                     // when it runs during unload.
                     RuntimeHelpers.PrepareDelegate(handler);
-                    base.Push((Object) handler);
+                    base.Push(handler);
 
                 }
                 finally
