@@ -50,7 +50,7 @@ public class ServerLibTests
         Assert.Equal("a, b/g", a.GetBandListString());
         Assert.Equal(3u, a.GetChannels().numChannels);
         Assert.Equal(new[] { 1, 6, 11 }, a.GetValidChannelsList());
-        Assert.Equal(54u, (uint)a.GetHover().lLinkSpeed);
+        Assert.Equal(54u, a.GetHover().lLinkSpeed);
         Assert.Equal(700ul, a.GetStatistics().iFramesReceived);
         Assert.Equal(new string[] { "HomeNet", "Office" }, a.GetPreferredNetworks());
     }

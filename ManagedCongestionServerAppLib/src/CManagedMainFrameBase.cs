@@ -141,7 +141,7 @@ public class CManagedMainFrameBase : MarshalByRefObject, IDisposable
         WLog.LogWlDbg("Clearing the session info\n");
         // Removes the stored domain, user and password values under the app key, then the
         // just-installed marker, all within one open key.
-        using (Registry wreg = new Registry((void*)NativeGlobals.g_hRegRoot, appRegPath, KEY_ALL_ACCESS))
+        using (Registry wreg = new Registry(NativeGlobals.g_hRegRoot, appRegPath, KEY_ALL_ACCESS))
         {
             wreg.Delete("AuthDom");
             wreg.Delete("AuthUser");

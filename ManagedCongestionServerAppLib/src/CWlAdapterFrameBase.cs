@@ -78,7 +78,7 @@ public partial class CWlAdapterFrameBase : AdapterFrame
 
         if (m_pImpWlAdapter != null)
         {
-            IDisposable p = (IDisposable)m_pImpWlAdapter;
+            IDisposable p = m_pImpWlAdapter;
             if (p != null)
             {
                 p.Dispose();
@@ -88,7 +88,7 @@ public partial class CWlAdapterFrameBase : AdapterFrame
 
         if (m_pWlAdapter != null)
         {
-            IDisposable p = (IDisposable)m_pWlAdapter;
+            IDisposable p = m_pWlAdapter;
             if (p != null)
             {
                 p.Dispose();
@@ -107,7 +107,7 @@ public partial class CWlAdapterFrameBase : AdapterFrame
     public virtual void PostNcDestroy()
     {
         WLog.LogWlDbg("CWlAdapterFrameBase PostNcDestroy\n");
-        IDisposable d = (IDisposable)this;
+        IDisposable d = this;
         if (d != null)
         {
             d.Dispose();
@@ -431,7 +431,7 @@ public partial class CWlAdapterFrameBase : AdapterFrame
         // With an empty list the count is 0 and pChannels.channels is left as it was.
         pChannels.numChannels = (UInt32)cChannels;
 
-        int dwSize = (int)cChannels;
+        int dwSize = cChannels;
 
         if (dwSize > 0)
         {

@@ -280,7 +280,7 @@ public partial class WlAdapterFrame : CWlAdapterFrameBase
             interference_source_rep_t* pIntSource = m_intSource;
             if (pIntSource != null)
             {
-                Module1.delete((void*)pIntSource);
+                Module1.delete(pIntSource);
                 // Set to null after freeing so a second Dispose does not free the buffer again.
                 m_intSource = null;
             }

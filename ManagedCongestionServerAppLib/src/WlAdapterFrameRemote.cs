@@ -72,7 +72,7 @@ public partial class WlAdapterFrame : IWlAdapterObject
         {
             if (m_intSource == null)
             {
-                m_intSource = (interference_source_rep_t*)Module1.csa((ulong)sizeof(interference_source_rep_t));
+                m_intSource = (interference_source_rep_t*)Module1.AllocZeroed((ulong)sizeof(interference_source_rep_t));
             }
             if (m_intSource->source != rep.source || m_intSource->timestamp != rep.timestamp)
             {
@@ -92,7 +92,7 @@ public partial class WlAdapterFrame : IWlAdapterObject
     {
         if (m_fastConnectInfo == null)
         {
-            m_fastConnectInfo = (FAST_CONNECT_NETWORK_INFO_DATA*)Module1.csa((ulong)sizeof(FAST_CONNECT_NETWORK_INFO_DATA));
+            m_fastConnectInfo = (FAST_CONNECT_NETWORK_INFO_DATA*)Module1.AllocZeroed((ulong)sizeof(FAST_CONNECT_NETWORK_INFO_DATA));
         }
         byte[] ssid = System.Text.Encoding.UTF8.GetBytes(GetSSID() ?? string.Empty);
         m_fastConnectInfo->channel = m_pWlAdapter.GetChannel();

@@ -478,7 +478,7 @@ namespace ManagedRFAPILib
             {
                 // The channel is cut to its low 16 bits before use as an int, so a negative value
                 // becomes a large positive one.
-                return (int)((ushort)m_pWlAdapter.GetCongestion().iMoveToChannel);
+                return (ushort)m_pWlAdapter.GetCongestion().iMoveToChannel;
             }
 
             return 0;

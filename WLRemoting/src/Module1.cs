@@ -17,7 +17,7 @@ public static unsafe class Module1
     /// <summary>
     /// Zeroed native block of the given size.
     /// </summary>
-    public static void* csa(ulong size)
+    public static void* AllocZeroed(ulong size)
     {
         byte* p = (byte*)Marshal.AllocHGlobal((IntPtr)(long)size).ToPointer();
         for (ulong i = 0; i < size; ++i)
@@ -27,7 +27,7 @@ public static unsafe class Module1
         return p;
     }
 
-    public static void crz(void* p)
+    public static void Free(void* p)
     {
         if (p != null)
         {
@@ -37,7 +37,7 @@ public static unsafe class Module1
 
     public static void delete(void* p)
     {
-        crz(p);
+        Free(p);
     }
 
     public static uint GetTickCount()

@@ -27,8 +27,7 @@ namespace commonlib
             m_eType = eType;
 
             m_Info = new AdapterInfo();
-            AdapterInfo m_Info1 = m_Info;
-            m_Info1.strName = strAdapterName;
+            m_Info.strName = strAdapterName;
 
             m_pAdapterParam = null;
 
@@ -43,7 +42,7 @@ namespace commonlib
         public 
             virtual uint GetDriverDate(ref string DriverDate)
         {
-            return (uint)GetAdapterParam().GetDriverDate(ref DriverDate);
+            return GetAdapterParam().GetDriverDate(ref DriverDate);
         }
         /// <summary>
         /// <para>Gets the driver path</para>

@@ -35,7 +35,7 @@ namespace commonlib
             {
                 (this.secs as IDisposable)?.Dispose();
                 // Clearing the reference makes a second Dispose call skip this block.
-                this.secs = (Managedcca_congest_t)null;
+                this.secs = null;
             }
         }
 
@@ -78,18 +78,18 @@ namespace commonlib
 
         public unsafe CWLCSSID()
         {
-            // Allocates a fixed 32-byte native buffer through Module1.csa; Dispose hands it back
-            // to Module1.crz.
-            this.SSID = (byte*)(void*)Module1.csa(sizeof(byte) * 32UL);
+            // Allocates a fixed 32-byte native buffer through Module1.AllocZeroed; Dispose hands it
+            // back to Module1.Free.
+            this.SSID = (byte*)Module1.AllocZeroed(sizeof(byte) * 32UL);
         }
 
         protected virtual unsafe void Dispose(bool disposing)
         {
             if (this.SSID != null)
             {
-                Module1.crz((void*)this.SSID);
+                Module1.Free(this.SSID);
                 // Zeroing the pointer makes a repeated Dispose skip the release, so the buffer is
-                // never handed to crz twice.
+                // never handed to Module1.Free twice.
                 this.SSID = (byte*)0;
             }
         }
@@ -110,7 +110,7 @@ namespace commonlib
         public unsafe CWLCFastSSIDInfo()
         {
             // Five UInt32 slots, 20 bytes, matching the five SSID_info entries by index.
-            this.SSID_channel = (UInt32*)(void*)Module1.csa(sizeof(UInt32) * 5UL);
+            this.SSID_channel = (UInt32*)Module1.AllocZeroed(sizeof(UInt32) * 5UL);
             // The array slots start out null; no CWLCSSID objects are created here.
             this.SSID_info = new CWLCSSID[5];
         }
@@ -119,7 +119,7 @@ namespace commonlib
         {
             if (this.SSID_channel != null)
             {
-                Module1.crz((void*)this.SSID_channel);
+                Module1.Free(this.SSID_channel);
                 this.SSID_channel = (UInt32*)0;
             }
         }

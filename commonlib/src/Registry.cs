@@ -45,7 +45,7 @@ namespace commonlib
             m_hKey = IntPtr.Zero;
             m_hEvent = IntPtr.Zero;
             m_LocalRegistryView = 0;
-            Open(reg.m_hKey, (string)null, KEY_ALL_ACCESS);
+            Open(reg.m_hKey, null, KEY_ALL_ACCESS);
         }
 
         public Registry(Registry reg, string subKey, uint samDesired)

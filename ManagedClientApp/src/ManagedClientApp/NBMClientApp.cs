@@ -79,11 +79,11 @@ namespace ManagedClientApp
 
             if (this.mProcessItemList != null)
             {
-                Pointer = (std.vector*)this.mProcessItemList;
+                Pointer = this.mProcessItemList;
                 // Destroying the elements must come before freeing the vector itself, or their
                 // storage would leak.
-                COMP_delete.DestroyVector(Pointer);
-                COMP_delete.CppDelete(Pointer);
+                std.vector.Destroy(Pointer);
+                Module1.delete(Pointer);
                 this.mProcessItemList = null; /*Reset handle to NULL*/
             }
 
@@ -136,7 +136,7 @@ namespace ManagedClientApp
         public unsafe NBMOptions(string strAdapter)
         {
             // 48 bytes are set aside for one trf_mgmt_config record.
-            mTrfMgmtConfig = (trf_mgmt_config*)COMP_new.Cpp_New_Array(48);
+            mTrfMgmtConfig = (trf_mgmt_config*)Module1.AllocZeroed(48);
             m_strAdaptor = strAdapter;
 
             mpAppParam = new AppParam(GetAppRegPath(), strAdapter, 0);
@@ -151,10 +151,10 @@ namespace ManagedClientApp
         {
             trf_mgmt_config* Pointer;
 
-            Pointer = (trf_mgmt_config*)this.mTrfMgmtConfig;
+            Pointer = this.mTrfMgmtConfig;
             if (this.mTrfMgmtConfig != null)
             {
-                COMP_delete.CppDelete(Pointer);
+                Module1.delete(Pointer);
                 this.mTrfMgmtConfig = null; /*Reset handle to NULL*/
             }
         }
@@ -207,12 +207,12 @@ namespace ManagedClientApp
         /// </summary>
         unsafe private NBMClientApp()
         {
-            mTrfMgmtConfig = (trf_mgmt_config*)COMP_new.Cpp_New_Array(48);
-            mTrfMgmtConfigSetting = (trf_mgmt_config*)COMP_new.Cpp_New_Array(48);
+            mTrfMgmtConfig = (trf_mgmt_config*)Module1.AllocZeroed(48);
+            mTrfMgmtConfigSetting = (trf_mgmt_config*)Module1.AllocZeroed(48);
 
-            COMP_input.Initialize();
+            MGMTServer.RegisterChannel(0);
             
-            m_pServerApp = COMP_GetAdapter.GetServerApp();
+            m_pServerApp = MGMTServer.connectToServerApp();
             m_pAdapterList = m_pServerApp.GetAdapterObjects();
 
             int index = 0;
@@ -230,9 +230,9 @@ namespace ManagedClientApp
                 } while (index < m_pAdapterList.Count);
             }
 
-            mFilters = (trf_mgmt_filter*)COMP_new.Cpp_New_Array(24);
+            mFilters = (trf_mgmt_filter*)Module1.AllocZeroed(24);
 
-            mTrfMgmtFilterList = (trf_mgmt_filter_list*)COMP_new.Cpp_New_Array(28);
+            mTrfMgmtFilterList = (trf_mgmt_filter_list*)Module1.AllocZeroed(28);
 
             // The timer first fires 30 seconds after startup and then every 30 seconds, pushing
             // the traffic config each time.

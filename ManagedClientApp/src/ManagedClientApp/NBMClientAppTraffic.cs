@@ -139,8 +139,8 @@ namespace ManagedClientApp
                 }
             }
 
-            COMP_delete.CppDeleteArray(mFilters);
-            mFilters = (trf_mgmt_filter*)COMP_new.Cpp_New_Array((ulong)(sizeof(trf_mgmt_filter) * Math.Max(filters.Count, 1)));
+            Module1.delete(mFilters);
+            mFilters = (trf_mgmt_filter*)Module1.AllocZeroed((ulong)(sizeof(trf_mgmt_filter) * Math.Max(filters.Count, 1)));
             for (int i = 0; i < filters.Count; ++i)
             {
                 mFilters[i] = filters[i];

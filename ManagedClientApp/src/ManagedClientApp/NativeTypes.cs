@@ -79,6 +79,15 @@ namespace std
         public void* _Myfirst;
         public void* _Mylast;
         public void* _Myend;
+
+        /// <summary>
+        /// Frees the vector's storage; the vector itself is freed by Module1.delete.
+        /// </summary>
+        public static void Destroy(vector* v)
+        {
+            Module1.delete(v->_Myfirst);
+            v->_Myfirst = v->_Mylast = v->_Myend = null;
+        }
     }
 }
 

@@ -39,29 +39,29 @@ namespace ManagedClientApp
 
             if (this.mpstrHandle != null)
             {
-                Pointer = (ATL.NativeHandle*)this.mpstrHandle;
+                Pointer = this.mpstrHandle;
                 // The handle is released before its holder is deleted, because the release still
                 // needs the holder's memory.
                 ATL.NativeHandle.ReleaseHandle(Pointer);
-                COMP_delete.CppDelete(Pointer);
+                Module1.delete(Pointer);
                 this.mpstrHandle = null; /*Reset handle to NULL*/
             }
 
             _PROCESS_INFO* Pointer_PROCESS_INFO = this.mpProcessInfo;
             if (Pointer_PROCESS_INFO != null)
             {
-                COMP_delete.CppDelete(Pointer_PROCESS_INFO);
+                Module1.delete(Pointer_PROCESS_INFO);
                 this.mpProcessInfo = null; /*Reset handle to NULL*/
             }
         }
 
         public unsafe _PROCESS_INFO* GetProcessInfo()
         {
-            return (_PROCESS_INFO*)this.mpProcessInfo;
+            return this.mpProcessInfo;
         }
         public unsafe ATL.NativeHandle* GetHandle()
         {
-            return (ATL.NativeHandle*)this.mpstrHandle;
+            return this.mpstrHandle;
         }
 
         public string ProcessName

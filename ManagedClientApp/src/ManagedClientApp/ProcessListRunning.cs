@@ -65,7 +65,7 @@ namespace ManagedClientApp
                     continue;
                 }
 
-                _PROCESS_INFO* pInfo = (_PROCESS_INFO*)COMP_new.Cpp_New_Array((ulong)sizeof(_PROCESS_INFO));
+                _PROCESS_INFO* pInfo = (_PROCESS_INFO*)Module1.AllocZeroed((ulong)sizeof(_PROCESS_INFO));
                 int n = Math.Min(name.Length, 259);
                 for (int i = 0; i < n; ++i)
                 {
@@ -77,7 +77,7 @@ namespace ManagedClientApp
                 processInfoList.AddProcessInfo(pInfo, ref bAlreadyExists);
                 if (bAlreadyExists)
                 {
-                    COMP_delete.CppDelete(pInfo);
+                    Module1.delete(pInfo);
                 }
             }
         }

@@ -72,19 +72,19 @@ namespace msclr.interop
 
         unsafe void _context_node()
         {
-            COMP_delete.CppDeleteArray(_ptr);
+            Module1.delete(_ptr);
         }
 
         unsafe void _context_node_still_dirty()
         {
-            COMP_delete.CppDeleteArray(_ptr);
+            Module1.delete(_ptr);
         }
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
         protected virtual unsafe void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
         {
             if (disposing)
-                COMP_delete.CppDeleteArray(_ptr);
+                Module1.delete(_ptr);
             else
             {
                 _context_node_still_dirty();
