@@ -185,7 +185,7 @@ public class NetworkAndStringTests
         Assert.Equal(60, net.SignalPercent());
         net.SetMode(E_MODE.MODE_ADHOC);
         Assert.Equal(1, net.IsIBSS());
-        Assert.Equal(0, net.op_Equality(new CWlNet()));
+        Assert.Equal(0, net.IsEqual(new CWlNet()));
         Assert.Equal(ECipherAlgorithm.CIPHER_ALGO_CCMP, CUtils.FromCipherAlgorithm(_DOT11_CIPHER_ALGORITHM.DOT11_CIPHER_ALGO_CCMP));
         Assert.Equal(EAuthAlgorithm.AUTH_ALGO_80211_OPEN, CUtils.FromAuthAlgorithm((_DOT11_AUTH_ALGORITHM)99));
     }

@@ -502,7 +502,7 @@ public partial class WlAdapterFrame : IWlAdapterObject
             {
                 return 1;
             }
-            return (uint)RegSaveKeyW(reg.op_Implicit(), pstrFile, IntPtr.Zero);
+            return (uint)RegSaveKeyW(reg.GetHandle(), pstrFile, IntPtr.Zero);
         }
         finally
         {
@@ -519,7 +519,7 @@ public partial class WlAdapterFrame : IWlAdapterObject
         Registry reg = OpenTransferKey();
         try
         {
-            uint status = (uint)RegRestoreKeyW(reg.op_Implicit(), pstrFile, 0);
+            uint status = (uint)RegRestoreKeyW(reg.GetHandle(), pstrFile, 0);
             if (status != 0)
             {
                 return status;

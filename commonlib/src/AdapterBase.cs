@@ -98,7 +98,7 @@ namespace commonlib
         }
 
         public 
-            string op_Implicit()
+            string GetName()
         {
             return m_Info.strName;
         }

@@ -47,7 +47,7 @@ namespace commonlib
             bAutoDNS = 0;
         }
 
-        public AdapterInfo op_Assign(AdapterInfo info)
+        public AdapterInfo Assign(AdapterInfo info)
         {
             // Reference check so self-assignment does nothing.
             if (this != info)

@@ -209,7 +209,7 @@ namespace commonlib
             IDisposable disposable;
             // Only registries that still hold a handle are closed and released; a closed one keeps
             // its reference.
-            if (m_RegAdapter != null && m_RegAdapter.op_Implicit() != IntPtr.Zero)
+            if (m_RegAdapter != null && m_RegAdapter.GetHandle() != IntPtr.Zero)
             {
                 m_RegAdapter.Close();
                 disposable = m_RegAdapter;
@@ -219,7 +219,7 @@ namespace commonlib
                 }
                 m_RegAdapter = null;
             }
-            if (m_rRegAdapter != null && m_rRegAdapter.op_Implicit() != IntPtr.Zero)
+            if (m_rRegAdapter != null && m_rRegAdapter.GetHandle() != IntPtr.Zero)
             {
                 m_rRegAdapter.Close();
                 disposable = m_rRegAdapter;

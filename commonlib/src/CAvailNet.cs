@@ -17,10 +17,10 @@ namespace commonlib
         // Public class members
         //
         ///////////////////////////////////////////////////////////////////////////
-        public int op_Inequality(CAvailNet rhs) {
-            // Returns 1 when op_Equality returns 0 and 0 otherwise, so any nonzero equality result
+        public int IsNotEqual(CAvailNet rhs) {
+            // Returns 1 when IsEqual returns 0 and 0 otherwise, so any nonzero equality result
             // counts as equal.
-            return (op_Equality(rhs) == 0) ? 1 : 0;
+            return (IsEqual(rhs) == 0) ? 1 : 0;
         }
 
         public int IsSecure() { return m_privacy; }

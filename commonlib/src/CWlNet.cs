@@ -17,7 +17,7 @@ namespace commonlib
             m_ssid = (string.Empty);
         }
 
-        public CWlNet op_Assign(CWlNet other)
+        public CWlNet Assign(CWlNet other)
         {
             if (this != other)
             {
@@ -27,7 +27,7 @@ namespace commonlib
             return this;
         }
 
-        public int op_Equality(CWlNet rhs)
+        public int IsEqual(CWlNet rhs)
         {
             int iResult;
 
@@ -46,10 +46,10 @@ namespace commonlib
 
         }
 
-        public int op_Inequality(CWlNet rhs)
+        public int IsNotEqual(CWlNet rhs)
         {
             // Returns 1 when not equal, 0 when equal.
-            return ( 0 == op_Equality(rhs) )? 1 : 0;
+            return ( 0 == IsEqual(rhs) )? 1 : 0;
         }
 
         /// <summary>

@@ -255,7 +255,7 @@ namespace commonlib
             return (uint)NativeMethods.RegQueryInfoKeyW(m_hKey, lpClass, lpcClass, IntPtr.Zero, lpcSubKeys, lpcMaxSubKeyLen, lpcMaxClassLen, lpcValues, lpcMaxValueNameLen, lpcMaxValueLen, lpcbSecurityDescriptor, lpftLastWriteTime);
         }
 
-        public IntPtr op_Implicit()
+        public IntPtr GetHandle()
         {
             return m_hKey;
         }
