@@ -8,7 +8,7 @@ public partial class  CManagedServerLibBase : IDisposable
     /// -1 marks that no logon event has been cached yet.
     /// </summary>
     public static SENS_LOGON_EVENT m_eCachedSensEvent = (SENS_LOGON_EVENT)(-1);
-    public static unsafe NativeBlock8* m_pstrCachedSensUser;
+    public static unsafe ATL.CStringW* m_pstrCachedSensUser;
 
     protected int m_bAlreadyCreated;
     protected int m_bInitSuccess;

@@ -16,13 +16,6 @@ public struct HINSTANCE__
     int unused;
 }
 
-[StructLayout(LayoutKind.Sequential, Size = 8)]
-[NativeCppClass]
-public struct NativeBlock8
-{
-    long storage;
-}
-
 /// <summary>
 /// Logon events of the system event notification service.
 /// </summary>

@@ -166,9 +166,9 @@ namespace commonlib
         /// </summary>
         protected static unsafe _RTL_CRITICAL_SECTION* m_CriticalSection;
 
-        protected static unsafe ATL.bv* m_pLogList = null;
+        protected static unsafe ATL.CAtlList* m_pLogList = null;
 
-        protected static unsafe ATL.ag* m_pstrLogList = null;
+        protected static unsafe ATL.CStringW* m_pstrLogList = null;
 
         /// <summary>
         /// Defaults to 100 and is separate from TRAY_LOG_LINES, which stays at 50 unless changed.
@@ -177,9 +177,9 @@ namespace commonlib
 
         protected static unsafe CMyEvent* m_pLogEvent = null;
 
-        protected static unsafe ATL.ag* m_pstrLogFile = null;
+        protected static unsafe ATL.CStringW* m_pstrLogFile = null;
 
-        protected static unsafe ATL.ag* m_pstrPrefix = null;
+        protected static unsafe ATL.CStringW* m_pstrPrefix = null;
 
         protected static int m_bLogListRequired = 0;
 
@@ -219,9 +219,9 @@ namespace commonlib
 
         protected virtual void Dispose(bool disposing)
         {
-            // Runs cue whether or not disposing is true, so it also runs on the finalizer-style
+            // Runs FlushLog whether or not disposing is true, so it also runs on the finalizer-style
             // path.
-            this.cue();
+            this.FlushLog();
         }
 
         public void Dispose()

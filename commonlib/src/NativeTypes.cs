@@ -87,16 +87,22 @@ namespace commonlib
 
 namespace ATL
 {
+    /// <summary>
+    /// A native list, such as the log list.
+    /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     [NativeCppClass]
-    public struct bv
+    public struct CAtlList
     {
         long storage;
     }
 
+    /// <summary>
+    /// A native wide string: one pointer to its buffer.
+    /// </summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     [NativeCppClass]
-    public struct ag
+    public struct CStringW
     {
         long storage;
     }

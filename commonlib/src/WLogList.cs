@@ -62,7 +62,7 @@ namespace commonlib
         /// <summary>
         /// Flushes what was logged.
         /// </summary>
-        protected void cue()
+        protected void FlushLog()
         {
             Trace.Flush();
         }
