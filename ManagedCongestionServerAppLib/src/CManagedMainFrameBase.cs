@@ -155,8 +155,7 @@ public class CManagedMainFrameBase : MarshalByRefObject, IDisposable
     /// </summary>
     protected unsafe int IsDeviceBroadcom(char* AdapterName, int bVirtual)
     {
-        var pAdapter = new WlVAdapter(new string(AdapterName));
-        using (var tmp = pAdapter)
+        using (var pAdapter = new WlVAdapter(new string(AdapterName)))
         {
             if (pAdapter.Open() == 0)
             {

@@ -136,7 +136,7 @@ namespace ManagedClientApp
         public unsafe NBMOptions(string strAdapter)
         {
             // 48 bytes are set aside for one trf_mgmt_config record.
-            mTrfMgmtConfig = (trf_mgmt_config*)Module1.AllocZeroed(48);
+            mTrfMgmtConfig = (trf_mgmt_config*)Module1.AllocZeroed((ulong)sizeof(trf_mgmt_config));
             m_strAdaptor = strAdapter;
 
             mpAppParam = new AppParam(GetAppRegPath(), strAdapter, 0);
@@ -207,8 +207,8 @@ namespace ManagedClientApp
         /// </summary>
         unsafe private NBMClientApp()
         {
-            mTrfMgmtConfig = (trf_mgmt_config*)Module1.AllocZeroed(48);
-            mTrfMgmtConfigSetting = (trf_mgmt_config*)Module1.AllocZeroed(48);
+            mTrfMgmtConfig = (trf_mgmt_config*)Module1.AllocZeroed((ulong)sizeof(trf_mgmt_config));
+            mTrfMgmtConfigSetting = (trf_mgmt_config*)Module1.AllocZeroed((ulong)sizeof(trf_mgmt_config));
 
             MGMTServer.RegisterChannel(0);
             
@@ -230,9 +230,9 @@ namespace ManagedClientApp
                 } while (index < m_pAdapterList.Count);
             }
 
-            mFilters = (trf_mgmt_filter*)Module1.AllocZeroed(24);
+            mFilters = (trf_mgmt_filter*)Module1.AllocZeroed((ulong)sizeof(trf_mgmt_filter));
 
-            mTrfMgmtFilterList = (trf_mgmt_filter_list*)Module1.AllocZeroed(28);
+            mTrfMgmtFilterList = (trf_mgmt_filter_list*)Module1.AllocZeroed((ulong)sizeof(trf_mgmt_filter_list));
 
             // The timer first fires 30 seconds after startup and then every 30 seconds, pushing
             // the traffic config each time.
