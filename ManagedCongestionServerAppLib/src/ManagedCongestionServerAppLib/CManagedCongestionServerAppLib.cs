@@ -58,7 +58,7 @@ namespace ManagedCongestionServerAppLib
     {
         if (m_CongestionLibInstance == null)
         {
-            m_CongestionLibInstance = new CManagedCongestionServerAppLib(); ;
+            m_CongestionLibInstance = new CManagedCongestionServerAppLib();
         }
         return m_CongestionLibInstance;
     }
