@@ -210,8 +210,6 @@ namespace ManagedClientApp
             mTrfMgmtConfig = (trf_mgmt_config*)Module1.AllocZeroed((ulong)sizeof(trf_mgmt_config));
             mTrfMgmtConfigSetting = (trf_mgmt_config*)Module1.AllocZeroed((ulong)sizeof(trf_mgmt_config));
 
-            MGMTServer.RegisterChannel(0);
-            
             m_pServerApp = MGMTServer.connectToServerApp();
             m_pAdapterList = m_pServerApp.GetAdapterObjects();
 
